@@ -1,0 +1,46 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class AnimationController : MonoBehaviour {
+    #region field: animationProgress, waitForFixedUpdate
+    /// <summary>
+    /// Holds a progress entry for each overwrite animation, only while its coroutine runs.
+    /// </summary>
+    private Dictionary<IAnimationTrigger, int> animationProgress = new Dictionary<IAnimationTrigger, int>();
+    private readonly WaitForFixedUpdate waitForFixedUpdate = new WaitForFixedUpdate();
+    #endregion
+
+    public void StartAnimation(IAnimationTrigger animationTrigger)
+        => StartCoroutine(Animate(animationTrigger, false));
+
+    /// <summary>
+    /// If the trigger is already animating, progress resets to 0 instead of starting a second
+    /// coroutine.
+    /// </summary>
+    public void OverwriteAnimation(IAnimationTrigger animationTrigger) {
+        if (animationProgress.ContainsKey(animationTrigger)) {
+            animationProgress[animationTrigger] = 0;
+        } else {
+            animationProgress.Add(animationTrigger, 0);
+            StartCoroutine(Animate(animationTrigger, true));
+        }
+    }
+
+    #region enumerator: Animate()
+    private IEnumerator Animate(IAnimationTrigger animationTrigger, bool overwrite) {
+        var transform = animationTrigger.GetAnimatedTransform();
+        var length = animationTrigger.GetAnimationLength();
+
+        // Without overwrite, i advances twice per pass. With length 10, scales go 2, 1.8, 1.6,
+        // 1.4, 1.2.
+        for (var i = 0f; i < length; i += 1.0f) {
+            transform.localScale = (2.0f - i / length) * Vector3.one;
+            i = 1.0f + (overwrite ? animationProgress[animationTrigger] : i);
+            yield return waitForFixedUpdate;
+        }
+        // Removing the entry lets the next OverwriteAnimation start a fresh coroutine.
+        if (overwrite) animationProgress.Remove(animationTrigger);
+    }
+    #endregion
+}
