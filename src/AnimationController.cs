@@ -32,13 +32,14 @@ public class AnimationController : MonoBehaviour {
         var transform = animationTrigger.GetAnimatedTransform();
         var length = animationTrigger.GetAnimationLength();
 
-        // Without overwrite, i advances twice per pass. With length 10, scales go 2, 1.8, 1.6,
-        // 1.4, 1.2.
+        // i advances once per pass: with length 10, scales go 2, 1.9, ... 1.1, then back to 1.
+        // With overwrite, i follows the progress entry, so resetting it restarts the pulse.
         for (var i = 0f; i < length; i += 1.0f) {
             transform.localScale = (2.0f - i / length) * Vector3.one;
-            i = 1.0f + (overwrite ? animationProgress[animationTrigger] : i);
+            if (overwrite) i = animationProgress[animationTrigger]++;
             yield return waitForFixedUpdate;
         }
+        transform.localScale = Vector3.one;
         // Removing the entry lets the next OverwriteAnimation start a fresh coroutine.
         if (overwrite) animationProgress.Remove(animationTrigger);
     }

@@ -26,10 +26,9 @@ public class DeveloperAd : MonoBehaviour
     {
         amount = icons.Length; //Set required value
         WipeLogs(); //Force log wiping, icons array is either empty or not up to date
-        iconId = PlayerPrefs.GetInt("developerAd"); //Get current id
-        // With iconId 0, the first pick skips icon 0, because GetNewIconId excludes the current
+        // The first pick skips the icon shown last time, because GetNewIconId excludes the current
         // id.
-        iconId = 0; //Force a fixed id before picking the first icon
+        iconId = PlayerPrefs.GetInt("developerAd"); //Get current id
         ChangeIcon(); //Change icon and log it
     }
 

@@ -1,0 +1,56 @@
+// Stand-in for Unity IAP (UnityEngine.Purchasing): no store is reached. The store button answers every
+// purchase unpaid; only a test's own call (internal, visible to the tests) can make it answer paid.
+using System;
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("Game.Tests")]
+
+namespace UnityEngine.Purchasing
+{
+    public enum PurchaseFailureReason
+    {
+        PurchasingUnavailable,
+        ExistingPurchasePending,
+        ProductUnavailable,
+        SignatureInvalid,
+        UserCancelled,
+        PaymentDeclined,
+        DuplicateTransaction,
+        Unknown
+    }
+
+    public class ProductDefinition
+    {
+        public string id;
+        public ProductDefinition(string id) { this.id = id; }
+    }
+
+    public class Product
+    {
+        public ProductDefinition definition;
+        public bool hasReceipt;
+        public Product(string id) { definition = new ProductDefinition(id); }
+    }
+
+    /// <summary>
+    /// The shop's buy button: the scene wires its two answers to the game's handlers.
+    /// </summary>
+    public class IAPButton : MonoBehaviour
+    {
+        public string productId = "removeads";
+        public Action<Product> onPurchaseComplete;
+        public Action<Product, PurchaseFailureReason> onPurchaseFailed;
+
+        public void PurchaseProduct()
+        {
+            Debug.Log("Store: purchase of " + productId + " asked, answered unpaid");
+            onPurchaseFailed?.Invoke(new Product(productId), PurchaseFailureReason.PaymentDeclined);
+        }
+
+        internal void AnswerPaid()
+        {
+            var product = new Product(productId) { hasReceipt = true };
+            onPurchaseComplete?.Invoke(product);
+        }
+    }
+}
