@@ -22,9 +22,6 @@ namespace Host
         public static GameObject Obj(string name, GameObject parent, Vector3 position = default, int layer = 0)
             => Obj(name, parent ? parent.transform : null, position, layer);
 
-        public static T Add<T>(string name, GameObject parent, Vector3 position = default) where T : Component
-            => Obj(name, parent, position).AddComponent<T>();
-
         public static GameObject Inactive(GameObject go)
         {
             go.SetActive(false);
@@ -94,9 +91,8 @@ namespace Host
 
         public static AnimationClip Clip(string name, float seconds)
         {
-            var clip = new AnimationClip { name = name };
-            StandInEngine.SetClipLength(clip, seconds);
-            return clip;
+            // The stand-in's clip has no curves, so its length is set (Unity measures it from the curves).
+            return new AnimationClip { name = name, length = seconds, legacy = true };
         }
 
         /// <summary>An Animation with the named clips (1 s each unless given); the first is its default clip.</summary>
@@ -125,10 +121,13 @@ namespace Host
             return renderer;
         }
 
+        static Material spriteMaterial;
+
         /// <summary>A SpriteRenderer showing a blank sprite of size x size world units.</summary>
         public static SpriteRenderer SpriteRenderer(GameObject go, float size = 1f)
         {
             var renderer = go.AddComponent<SpriteRenderer>();
+            renderer.sharedMaterial = spriteMaterial ? spriteMaterial : spriteMaterial = Material("Sprites-Default");
             renderer.sprite = Sprite(go.name);
             go.transform.localScale = Vector3.Scale(go.transform.localScale, new Vector3(size, size, 1));
             return renderer;
@@ -217,8 +216,9 @@ namespace Host
             var go = Obj("Music");
             var source = go.AddComponent<AudioSource>();
             var music = go.AddComponent<Music>();
-            var soundSource = Asset(Obj("SoundSource"));
+            var soundSource = Obj("SoundSource");
             soundSource.AddComponent<AudioSource>();
+            Asset(soundSource);
             Set(music, "audioSource", source);
             Set(music, "menuMusic", Audio("Menu", 2));
             Set(music, "musics", new[] { Audio("Game1", 2), Audio("Game2", 2), Audio("Game3", 2) });

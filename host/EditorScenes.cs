@@ -14,8 +14,10 @@ namespace Host
         /// Camera at (-4, 0, -10), orthographic size 5: 108 pixels a world unit, screen (sx, sy) is world
         /// (-4 + (sx - 960) / 108, (sy - 540) / 108). The body stands at world x 0 (screen 1392), bone i
         /// at world y -2 + 0.5 i (screen y 324 + 54 i), the head above at y 2.5 (screen 810); its right
-        /// surface is at world x = the bone's width (1 unscaled: screen 1500). bodyBounds is (-2.25, 2.25)
-        /// (screen y 297..783). A leg dropped at screen (1522, 378) lands on bone 1's right side.
+        /// surface is at world x = 1.5 times the bone's width (screen 1554 unscaled), its front at z -1.5
+        /// times it. bodyBounds is (-2.25, 2.25) (screen y 297..783). A part dropped anywhere on the right
+        /// half at a body height sticks to the right surface (a leg at screen (1522, 378) lands on bone 1);
+        /// an eye dropped inside the body's front (screen x 1230..1554) sits on the front.
         /// </summary>
         public static readonly Vector3 CameraPosition = new Vector3(-4, 0, -10);
         public const float CameraSize = 5f;
@@ -36,8 +38,8 @@ namespace Host
             for (int i = 0; i < bones.Length; i++)
             {
                 var bone = Obj("Bone" + i, skeleton, new Vector3(0, -2 + 0.5f * i));
-                Box3D(Obj("Side", bone, new Vector3(1, 0, 0)), new Vector3(0.1f, 0.5f, 2));
-                Box3D(Obj("Front", bone, new Vector3(0, 0, -1)), new Vector3(2, 0.5f, 0.1f));
+                Box3D(Obj("Side", bone, new Vector3(1.5f, 0, 0)), new Vector3(0.1f, 0.5f, 3));
+                Box3D(Obj("Front", bone, new Vector3(0, 0, -1.5f)), new Vector3(3, 0.5f, 0.1f));
                 bones[i] = bone.transform;
             }
             var head = Obj("Head", skeleton, new Vector3(0, 2.5f));

@@ -30,7 +30,7 @@ namespace Host
             IgnoreLayers();
             Music();
             Prefabs.Models();
-            var cialo = Material("Cialo");
+            var prefabs = Prefabs.Get();
             Camera(new Vector3(0, 0, -10), 12);
 
             var mapCreator = Obj("Map").AddComponent<MapCreator>();
@@ -50,7 +50,7 @@ namespace Host
             ui.animationController = ui.gameObject.AddComponent<AnimationController>();
 
             var controller = Obj("Controller").AddComponent<Controller>();
-            controller.enemySound = Prefabs.EnemySound();
+            controller.enemySound = prefabs.enemySound;
             controller.pauseIcon = Text("Pause", canvas, 1850, 1030, "||").gameObject;
             controller.menu = Inactive(Ui("Menu", canvas, 960, 540));
             Text("Resume", controller.menu, 960, 700, "Resume");
@@ -65,14 +65,14 @@ namespace Host
 
             Obj("Mushrooms").AddComponent<MushroomController>();
 
-            var player = Prefabs.Creature<Player>("Player", cialo);
+            var player = Prefabs.Creature<Player>("Player", prefabs.cialo);
             var ring = Obj("CreatureController", player.gameObject, default, 12);
             Circle(ring, 40);
             player.creatureController = ring.AddComponent<CreatureController>();
             player.creatureController.transform = ring.transform;
 
             if (!Library.plug)
-                Obj("Plug").AddComponent<Plug>().banner = Prefabs.Banner();
+                Obj("Plug").AddComponent<Plug>().banner = prefabs.banner;
 
             var stageInfo = Ui("StageInfo", canvas, 960, 700);
             var initializer = Obj("Initializer").AddComponent<Initializer>();
@@ -80,7 +80,8 @@ namespace Host
             initializer.mapCreator = mapCreator;
             initializer.player = player;
             initializer.ui = ui;
-            Prefabs.Enemies(cialo, out initializer.meatEnemies, out initializer.plantEnemies);
+            initializer.meatEnemies = prefabs.meatEnemies;
+            initializer.plantEnemies = prefabs.plantEnemies;
             initializer.textMaps = Maps(mapCreator);
             initializer.stageInfoAnimation = Animation(stageInfo, ("stage", 2));
             initializer.stageInfoText = Text("Text", stageInfo, 960, 700);

@@ -26,7 +26,7 @@ namespace Host
             IgnoreLayers();
             Music();
             Prefabs.Models();
-            var cialo = Material("Cialo");
+            var prefabs = Prefabs.Get();
             var camera = Camera(CameraPosition, CameraSize);
 
             // Walls round the creatures' area (layer 0, which Enemy's rays turn from).
@@ -80,10 +80,10 @@ namespace Host
             menu.canvas = canvas.transform;
             menu.controllerAnimation = controllerAnimation;
             menu.eggAnimation = eggAnimation;
-            menu.creatureCollider = Prefabs.CreatureCollider();
-            menu.developerAd = Prefabs.DeveloperAd();
-            menu.emptyCreature = Prefabs.EmptyCreature(cialo);
-            menu.plug = Prefabs.Plug();
+            menu.creatureCollider = prefabs.creatureCollider;
+            menu.developerAd = prefabs.developerAd;
+            menu.emptyCreature = prefabs.emptyCreature;
+            menu.plug = prefabs.plug;
             menu.scrollbar = scrollbar;
             menu.creditText = creditText;
             menu.shopIcon = shop;

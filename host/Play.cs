@@ -272,7 +272,9 @@ namespace Host
         public static string PathOf(Transform t) => t.parent ? PathOf(t.parent) + "/" + t.name : t.name;
 
         /// <summary>Root objects of the loaded scene and the kept (DontDestroyOnLoad) ones, inactive ones too.</summary>
-        public static IEnumerable<GameObject> Roots() => StandInEngine.GetRootObjects();
+        public static IEnumerable<GameObject> Roots()
+            => UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects()
+                .Concat(UnityEngine.SceneManagement.SceneManager.GetSceneByBuildIndex(-1).GetRootGameObjects());
 
         /// <summary>
         /// The object at a path: GameObject.Find for active objects, else a walk from the roots by name
@@ -304,7 +306,8 @@ namespace Host
 
         // ---- show
 
-        const int shownChildren = 12;
+        /// <summary>A parent with more active children than this shows only the first few (the map's tiles).</summary>
+        const int manyChildren = 12, shownOfMany = 3;
 
         /// <summary>Active objects under path (the roots without one), indented, with position and text.</summary>
         public static void Show(string path)
@@ -332,9 +335,10 @@ namespace Host
             var children = new List<Transform>();
             for (int i = 0; i < t.childCount; i++)
                 if (t.GetChild(i).gameObject.activeSelf) children.Add(t.GetChild(i));
-            foreach (var child in children.Take(shownChildren)) Show(child, depth + 1);
-            if (children.Count > shownChildren)
-                Print(new string(' ', depth * 2 + 2) + $"... {children.Count - shownChildren} more (show {PathOf(t)})");
+            int shown = depth == 0 || children.Count <= manyChildren ? children.Count : shownOfMany;
+            foreach (var child in children.Take(shown)) Show(child, depth + 1);
+            if (children.Count > shown)
+                Print(new string(' ', depth * 2 + 2) + $"... {children.Count - shown} more (show {PathOf(t)})");
         }
     }
 }

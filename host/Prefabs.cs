@@ -14,7 +14,6 @@ namespace Host
         public static readonly string[] Legs = { "Normal", "Digging", "Jumping", "Running", "Spider", "Swimming" };
         public static readonly string[] Holders = { "Hand", "Tail" };
         public static readonly string[] Eyes = { "Eye", "Fly Eye", "Snake Eye", "Spider Eye", "Small Eye" };
-        public static readonly string[] Others = { "Claw", "Shooting", "Wing", "Sonar" };
 
         /// <summary>
         /// A creature as CreatureLoader, Creature and Enemy read it. The front is local down (Creature):
@@ -54,10 +53,25 @@ namespace Host
             return creature;
         }
 
-        /// <summary>The prefabs that Models hands to the static slots (Info.Body, abilities, health bar, mushrooms).</summary>
-        public static Models Models()
+        /// <summary>
+        /// The prefabs, made once and kept (prefabs outlive scene loads, as assets do); made again after
+        /// StandInEngine.Reset, which destroys them. Called from a set-up (whose Awake calls wait), since
+        /// a creature's Awake reads the fields wired after AddComponent.
+        /// </summary>
+        public sealed class Set
         {
-            var models = Obj("Models").AddComponent<Models>();
+            public Material cialo;
+            public GameObject[] parts, mouths, mushrooms, meatEnemies, plantEnemies;
+            public GameObject bomb, cobweb, spine, sonarController, healthBar;
+            public GameObject emptyCreature, creatureCollider, developerAd, plug, banner, enemySound;
+        }
+
+        static Set made;
+
+        public static Set Get()
+        {
+            if (made != null && made.bomb) return made;
+            var set = new Set { cialo = Material("Cialo") };
             var parts = new List<GameObject>();
             foreach (var name in Legs) parts.Add(Leg(name));
             foreach (var name in Holders) parts.Add(Holder(name, name == "Hand" ? new Vector3(-1.1f, 0) : new Vector3(0, -0.7f)));
@@ -66,34 +80,60 @@ namespace Host
             parts.Add(Part("Shooting", "Spike", 0.5f));
             parts.Add(Part("Wing", "Untagged", 0.6f));
             parts.Add(Part("Sonar", "Untagged", 0.3f));
-            models.parts = parts.ToArray();
-            models.mouths = new[] { Mouth("MeatMouth"), Mouth("PlantMouth") };
-            models.mushrooms = new[] { Mushroom("Mushroom", 4, false), Mushroom("PoisonMushroom", 2, true) };
+            set.parts = parts.ToArray();
+            set.mouths = new[] { Mouth("MeatMouth"), Mouth("PlantMouth") };
+            set.mushrooms = new[] { Mushroom("Mushroom", 4, false), Mushroom("PoisonMushroom", 2, true) };
 
-            models.bomb = Obj("Bomb");
-            SpriteRenderer(models.bomb);
-            Asset(models.bomb);
+            set.bomb = Obj("Bomb");
+            SpriteRenderer(set.bomb);
+            Asset(set.bomb);
 
             var cobweb = Obj("Cobweb", (Transform)null, default, 2);
             cobweb.AddComponent<Spiderweb>();
             Circle(cobweb, 2f);
             Body2D(cobweb, true);
-            models.cobweb = Asset(cobweb);
+            set.cobweb = Asset(cobweb);
 
             var spine = Obj("Spine", (Transform)null, default, 2);
             spine.AddComponent<Round>();
             Body2D(spine, false, 0);
             Circle(spine, 0.2f);
-            models.spine = Asset(spine);
+            set.spine = Asset(spine);
 
             var sonar = Obj("SonarController");
             sonar.AddComponent<SonarController>().marker = Asset(Image("Marker", null, 0, 0).gameObject);
-            models.sonarController = Asset(sonar);
+            set.sonarController = Asset(sonar);
 
             var bar = Obj("HealthBar", (Transform)null, new Vector3(0, 3));
             var barSprite = SpriteRenderer(Obj("Bar", bar));
             barSprite.size = new Vector2(3.2f, 0.3f);
-            models.healthBar = Asset(bar);
+            set.healthBar = Asset(bar);
+
+            set.emptyCreature = EmptyCreature(set.cialo);
+            set.creatureCollider = CreatureCollider();
+            set.developerAd = DeveloperAd();
+            set.banner = Banner();
+            set.plug = Obj("Plug");
+            set.plug.AddComponent<Plug>().banner = set.banner;
+            Asset(set.plug);
+            set.enemySound = EnemySound();
+            Enemies(set.cialo, out set.meatEnemies, out set.plantEnemies);
+            return made = set;
+        }
+
+        /// <summary>The scene's Models: the prefabs that it hands to the static slots (Info.Body, abilities, health bar, mushrooms).</summary>
+        public static Models Models()
+        {
+            var set = Get();
+            var models = Obj("Models").AddComponent<Models>();
+            models.parts = set.parts;
+            models.mouths = set.mouths;
+            models.mushrooms = set.mushrooms;
+            models.bomb = set.bomb;
+            models.cobweb = set.cobweb;
+            models.spine = set.spine;
+            models.sonarController = set.sonarController;
+            models.healthBar = set.healthBar;
             return models;
         }
 
@@ -226,13 +266,6 @@ namespace Host
             var banner = Obj("Banner");
             Text("Text", banner, 0, 0, "Ad");
             return Asset(banner);
-        }
-
-        public static GameObject Plug()
-        {
-            var plug = Obj("Plug");
-            plug.AddComponent<Plug>().banner = Banner();
-            return Asset(plug);
         }
 
         public static GameObject DeveloperAd()

@@ -24,7 +24,7 @@ namespace Host
                 Buttons.Clear();
                 Scene.current = scene;
                 setUp();
-            });
+            }, scene.ToString());
         }
     }
 }

@@ -391,7 +391,7 @@ public class MainMenu : MonoBehaviour
     {
         yield return new WaitForEndOfFrame();
         GameObject window = canvas.Find("Communique").gameObject;
-        window.GetComponentInChildren<Text>().text = text;
+        window.GetComponentInChildren<Text>(true).text = text;
         WindowShow(window);
         yield return new WaitForSeconds(2.5f);
         Return();

@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine: legacy Animation (clips with a length, play/queue/stop, no curves), Animator (parameters only),
-// and audio state (AudioClip, AudioSource, AudioListener); nothing is animated or heard.
+// Stand-in for the Unity engine: legacy Animation (clips with a length, play/queue/stop, no curves) and audio state (AudioClip, AudioSource, AudioListener); nothing is animated or heard.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -126,23 +125,6 @@ namespace UnityEngine
         public IEnumerator GetEnumerator() { foreach (var n in m_Names.ToArray()) yield return State(n); }
         internal override void OnEngineEnable() { if (m_PlayAutomatically && m_Animation != null && !isPlaying) Play(); }
         internal override void OnEngineDisable() => Stop();
-    }
-
-    /// <summary>Animator: parameters are kept, no state machine runs.</summary>
-    public class Animator : Behaviour
-    {
-        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        public float speed { get; set; } = 1;
-        public bool applyRootMotion { get; set; }
-        public void SetBool(string name, bool value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
-        public void SetFloat(string name, float value) => parameters[name] = value;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0;
-        public void SetInteger(string name, int value) => parameters[name] = value;
-        public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
-        public void SetTrigger(string name) => parameters[name] = true;
-        public void ResetTrigger(string name) => parameters.Remove(name);
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { }
     }
 
     public sealed class AudioClip : Object

@@ -76,7 +76,7 @@ namespace UnityEngine
                 case Wait.EndOfFrame: return nowPhase == StandInEngine.PhaseEndOfFrame && later;
                 case Wait.Seconds: return nowPhase == StandInEngine.PhaseCoroutines && Time.frameCount > frame && Time.timeAsDouble + 1e-6 >= until;
                 case Wait.Realtime: return nowPhase == StandInEngine.PhaseCoroutines && Time.frameCount > frame && Time.realtimeSinceStartupAsDouble + 1e-6 >= until;
-                case Wait.Other: return nowPhase == StandInEngine.PhaseCoroutines && (waitFor == null || waitFor.done);
+                case Wait.Other: return nowPhase == StandInEngine.PhaseCoroutines && (waitFor == null || waitFor.done || !Object.Alive(waitFor.owner));
                 default: return nowPhase == StandInEngine.PhaseCoroutines && Time.frameCount > frame;
             }
         }
@@ -184,17 +184,4 @@ namespace UnityEngine
 
     public class UnityException : Exception { public UnityException() { } public UnityException(string message) : base(message) { } }
     public class MissingReferenceException : Exception { public MissingReferenceException(string message) : base(message) { } }
-
-    /// <summary>Plain data assets; made with ScriptableObject.CreateInstance.</summary>
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            var s = (ScriptableObject)Activator.CreateInstance(type, true);
-            var awake = Life.Find(type, "Awake"); if (awake != null) awake.Invoke(s, null);
-            var en = Life.Find(type, "OnEnable"); if (en != null) en.Invoke(s, null);
-            return s;
-        }
-    }
 }

@@ -88,10 +88,11 @@ namespace UnityEngine
             StandInEngine.roots.Add(tr);
             foreach (var t in components) if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
         }
-        internal GameObject(string name, bool rect)
+        internal GameObject(string name, bool rect, Transform parent)
         {
             this.name = name; tr = rect ? new RectTransform() : new Transform(); Attach(tr);
-            StandInEngine.objects.Add(this); StandInEngine.roots.Add(tr);
+            StandInEngine.objects.Add(this);
+            if (parent == null) StandInEngine.roots.Add(tr); else { tr.parentT = parent; parent.children.Add(tr); }
         }
         internal void Attach(Component c) { c.go = this; comps.Add(c); }
 
@@ -194,16 +195,7 @@ namespace UnityEngine
         public static GameObject FindGameObjectWithTag(string tag) { var a = FindGameObjectsWithTag(tag); return a.Length > 0 ? a[0] : null; }
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
             StandInEngine.objects.FindAll(g => !g.destroyed && !g.isAsset && g.m_Tag == tag && g.activeInHierarchy).ToArray();
-        public static GameObject CreatePrimitive(PrimitiveType type)
-        {
-            var g = new GameObject(type.ToString());
-            g.AddComponent<MeshRenderer>();
-            if (type == PrimitiveType.Sphere) g.AddComponent<SphereCollider>(); else g.AddComponent<BoxCollider>();
-            return g;
-        }
     }
-
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
     public class Component : Object
     {
@@ -372,7 +364,7 @@ namespace UnityEngine
                 if (g.activeInHierarchy) Deactivate(g);
                 Kill(g);
                 var t = g.tr;
-                if (t.parentT != null) t.parentT.children.Remove(t); else StandInEngine.roots.Remove(t);
+                if (t.parentT != null) t.parentT.children.Remove(t);   // roots are compacted at the frame's end
                 t.parentT = null;
                 Physics2D.Dirty();
             }
@@ -422,15 +414,14 @@ namespace UnityEngine
             var srcGo = original as GameObject ?? (original as Component)?.gameObject;
             if (srcGo == null)
             {
-                var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                var m = new Dictionary<Object, Object>();
-                CopyFields(original, copy, m, 0);
+                var copy = original is Material mat ? new Material(mat) : (Object)Activator.CreateInstance(original.GetType(), true);
+                if (!(original is Material)) CopyFields(original, copy, new Dictionary<Object, Object>(), 0);
                 copy.name = original.name + "(Clone)";
                 if (original is Texture2D srcTex && copy is Texture2D ct) ct.CopyPixelsFrom(srcTex);
                 return copy;
             }
             var map = new Dictionary<Object, Object>();
-            var root = Make(srcGo, map);
+            var root = Make(srcGo, map, null);
             root.name = srcGo.name + "(Clone)";
             foreach (var kv in map) if (!(kv.Key is GameObject)) CopyFields(kv.Key, kv.Value, map, 0);
             foreach (var kv in map) if (kv.Value is Component c) Life.Registered(c);
@@ -446,9 +437,9 @@ namespace UnityEngine
             Life.Activate(root);
             return map[original];
         }
-        static GameObject Make(GameObject src, Dictionary<Object, Object> map)
+        static GameObject Make(GameObject src, Dictionary<Object, Object> map, Transform parent)
         {
-            var g = new GameObject(src.name, src.tr is RectTransform);
+            var g = new GameObject(src.name, src.tr is RectTransform, parent);
             map[src] = g;
             g.tag = src.tag; g.layer = src.layer; g.m_IsActive = src.m_IsActive; g.isStatic = src.isStatic;
             map[src.tr] = g.tr;
@@ -459,13 +450,7 @@ namespace UnityEngine
                 g.Attach(n);
                 map[c] = n;
             }
-            foreach (var ch in src.tr.children)
-            {
-                if (ch.go.destroyed) continue;
-                var cg = Make(ch.go, map);
-                StandInEngine.roots.Remove(cg.tr);
-                cg.tr.parentT = g.tr; g.tr.children.Add(cg.tr);
-            }
+            foreach (var ch in src.tr.children) if (!ch.go.destroyed) Make(ch.go, map, g.tr);
             return g;
         }
 
@@ -490,7 +475,8 @@ namespace UnityEngine
             if (t.IsArray) return collection && t.GetArrayRank() == 1 && Serializable(t.GetElementType(), false);
             if (t.IsGenericType) return collection && t.GetGenericTypeDefinition() == typeof(List<>) && Serializable(t.GetGenericArguments()[0], false);
             if (t.IsInterface || t.IsAbstract || typeof(Delegate).IsAssignableFrom(t) || t.IsPointer) return false;
-            if (t.Assembly == typeof(Object).Assembly && t.IsValueType) return true;
+            if (t.IsValueType && (t.Assembly == typeof(Object).Assembly || t.Assembly == typeof(object).Assembly)) return true;
+            if (t.Assembly == typeof(object).Assembly || t.IsGenericTypeDefinition) return false;
             return t.IsDefined(typeof(SerializableAttribute), false);
         }
         static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth)
@@ -515,7 +501,7 @@ namespace UnityEngine
                 return r;
             }
             if (depth >= 10) return t.IsValueType ? v : null;
-            if (t.IsValueType && t.Assembly == typeof(Object).Assembly) return v;
+            if (t.IsValueType && (t.Assembly == typeof(Object).Assembly || t.Assembly == typeof(object).Assembly)) return v;
             var n = Activator.CreateInstance(t, true);
             CopyFields(v, n, map, depth + 1);
             return n;

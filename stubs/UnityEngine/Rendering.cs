@@ -132,7 +132,6 @@ namespace UnityEngine
     }
 
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh { get; set; } }
 
     public class Mesh : Object
     {
@@ -164,6 +163,13 @@ namespace UnityEngine
         [SerializeField] bool m_FlipX, m_FlipY;
         [SerializeField] SpriteDrawMode m_DrawMode;
         [SerializeField] Vector2 m_Size = Vector2.one;
+        static Material spritesDefault;
+        /// <summary>As in Unity, a new SpriteRenderer draws with the shared "Sprites-Default" material.</summary>
+        public SpriteRenderer()
+        {
+            if (!spritesDefault) { spritesDefault = new Material(Shader.Find("Sprites/Default")); spritesDefault.name = "Sprites-Default"; }
+            sharedMaterial = spritesDefault;
+        }
         public Sprite sprite { get => m_Sprite; set { m_Sprite = value; if (value != null && m_DrawMode == SpriteDrawMode.Simple) m_Size = value.bounds.size; } }
         public Color color { get => m_Color; set => m_Color = value; }
         public bool flipX { get => m_FlipX; set => m_FlipX = value; }

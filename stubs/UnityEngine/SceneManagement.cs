@@ -3,18 +3,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
 
-namespace UnityEngine
-{
-    public class AsyncOperation : YieldInstruction
-    {
-        internal int frame;
-        public bool isDone => Time.frameCount > frame;
-        public float progress => isDone ? 1 : 0.9f;
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-    }
-}
-
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single = 0, Additive = 1 }
@@ -56,8 +44,6 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadScene(sceneBuildIndex);
         public static void LoadScene(string sceneName) => LoadScene(IndexOf(sceneName));
         public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadScene(sceneName);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { LoadScene(sceneBuildIndex); return new AsyncOperation { frame = Time.frameCount }; }
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(IndexOf(sceneName));
         static int IndexOf(string sceneName)
         {
             foreach (var kv in StandInEngine.sceneNames) if (kv.Value == sceneName) return kv.Key;

@@ -46,7 +46,7 @@ namespace UnityEngine
             foreach (var g in objects) { foreach (var c in g.comps) c.destroyed = true; g.destroyed = true; }
             objects.Clear(); roots.Clear(); behaviours.Clear(); startQueue.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
             Physics2D.ResetWorld(); Physics.ResetWorld(); Camera.ResetAll(); AudioSource.ResetAll();
-            pendingScene = null; sceneIndex = -1; deferring = false; phase = PhaseIdle;
+            pendingScene = null; sceneIndex = -1; deferring = false; phase = PhaseIdle; fixedAccumulator = 0;
             Time.ResetClock();
             keysPending.Clear(); keysNow.Clear(); keysPrev.Clear(); Array.Clear(mouseNow, 0, 3); Array.Clear(mousePrev, 0, 3); MousePosition = Vector3.zero;
             AudioListener.pause = false; AudioListener.volume = 1;

@@ -109,7 +109,7 @@ namespace UnityEngine
             for (var a = p; a != null; a = a.parentT) if (a == this) { Debug.LogError("Cannot set a transform as a child of itself"); return; }
             bool wasActive = go.activeInHierarchy;
             Vector3 wp = position, sc = lossyScale; Quaternion wr = rotation;
-            if (parentT != null) parentT.children.Remove(this); else StandInEngine.roots.Remove(this);
+            var from = parentT != null ? parentT.children : StandInEngine.roots; int at = from.LastIndexOf(this); if (at >= 0) from.RemoveAt(at);
             parentT = p;
             if (p != null) p.children.Add(this); else StandInEngine.roots.Add(this);
             if (p != null && p.go.isAsset) MarkAsset(go, true);
@@ -142,7 +142,7 @@ namespace UnityEngine
             return children[index];
         }
         List<Transform> Siblings => parentT != null ? parentT.children : StandInEngine.roots;
-        public int GetSiblingIndex() => Siblings.IndexOf(this);
+        public int GetSiblingIndex() { var s = Siblings; int n = 0; foreach (var t in s) { if (t == (object)this) return n; if (!t.destroyed) n++; } return -1; }
         public void SetSiblingIndex(int index)
         {
             var s = Siblings; s.Remove(this);

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: UI state (UnityEngine.UI Graphic/Text/Image/Button/Toggle/Scrollbar/Slider/CanvasScaler,
-// UnityEngine Canvas/CanvasGroup/Font, UnityEngine.Events UnityEvent, UnityEngine.EventSystems basics). Nothing is laid out or drawn.
+// Stand-in for the Unity engine: UI state (UnityEngine.UI Graphic/Text/Image/Button/Scrollbar/Slider/CanvasScaler,
+// UnityEngine Canvas/CanvasGroup/Font, UnityEngine.Events UnityEvent, UnityEngine.EventSystems UIBehaviour). Nothing is laid out or drawn.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -86,32 +86,6 @@ namespace UnityEngine.EventSystems
     {
         public virtual bool IsActive() => isActiveAndEnabled;
     }
-    public class BaseEventData { }
-    public class PointerEventData : BaseEventData
-    {
-        public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public int clickCount { get; set; } = 1;
-        public GameObject pointerPress { get; set; }
-    }
-    public interface IEventSystemHandler { }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-    public class EventSystem : UIBehaviour
-    {
-        public static EventSystem current { get; set; }
-        public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
-        /// <summary>No UI ray casting in the stand-in: the pointer is never over UI.</summary>
-        public bool IsPointerOverGameObject() => false;
-        public bool IsPointerOverGameObject(int pointerId) => false;
-    }
     public abstract class BaseRaycaster : UIBehaviour { }
 }
 
@@ -184,13 +158,6 @@ namespace UnityEngine.UI
         public Texture mainTexture => m_Sprite != null ? m_Sprite.texture : null;
     }
 
-    public class RawImage : MaskableGraphic
-    {
-        [SerializeField] Texture m_Texture;
-        [SerializeField] Rect m_UVRect = new Rect(0, 0, 1, 1);
-        public Texture texture { get => m_Texture; set => m_Texture = value; }
-        public Rect uvRect { get => m_UVRect; set => m_UVRect = value; }
-    }
 
     public class Selectable : UIBehaviour
     {
@@ -205,28 +172,15 @@ namespace UnityEngine.UI
             for (var t = transform; t != null; t = t.parent) { var g = t.GetComponent<CanvasGroup>(); if (g != null && g.enabled && !g.interactable) return false; if (g != null && g.ignoreParentGroups) break; }
             return true;
         }
-        public virtual void Select() { if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject); }
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
         public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
-        /// <summary>A click as the event system would deliver it: only when active and interactable.</summary>
-        public virtual void OnPointerClick(PointerEventData eventData) { if (IsActive() && IsInteractable()) m_OnClick.Invoke(); }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler
-    {
-        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
-        [SerializeField] bool m_IsOn;
-        public ToggleEvent onValueChanged = new ToggleEvent();
-        public Graphic graphic;
-        public bool isOn { get => m_IsOn; set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); } }
-        public void SetIsOnWithoutNotify(bool value) => m_IsOn = value;
-        public virtual void OnPointerClick(PointerEventData eventData) { if (IsActive() && IsInteractable()) isOn = !isOn; }
-    }
 
     public class Scrollbar : Selectable
     {
@@ -283,12 +237,4 @@ namespace UnityEngine.UI
     }
 
     public class GraphicRaycaster : BaseRaycaster { }
-    public class LayoutElement : UIBehaviour
-    {
-        public float minWidth { get; set; } = -1;
-        public float minHeight { get; set; } = -1;
-        public float preferredWidth { get; set; } = -1;
-        public float preferredHeight { get; set; } = -1;
-        public bool ignoreLayout { get; set; }
-    }
 }
