@@ -220,7 +220,7 @@ namespace Host
             soundSource.AddComponent<AudioSource>();
             Asset(soundSource);
             Set(music, "audioSource", source);
-            Set(music, "menuMusic", Audio("Menu", 2));
+            Set(music, "menuMusic", Audio("Menu", 120));
             Set(music, "musics", new[] { Audio("Game1", 2), Audio("Game2", 2), Audio("Game3", 2) });
             Set(music, "audioSourceObject", soundSource);
             Set(music, "soundEffects", new[] { Audio("Babel", 0.5f) });

@@ -188,6 +188,9 @@ namespace Host
             }
             if (best.method == null)
                 throw new CommandException($"no public method {what} taking {args.Length} argument(s) that fit [{string.Join(", ", args)}]");
+            // The store alone answers a purchase, and only the game writes its saves.
+            if (best.method.DeclaringType == typeof(RemoveAds) || best.method.DeclaringType == typeof(PlayerPrefs))
+                throw new CommandException($"{what} is not a button of the scene");
             object result = best.method.Invoke(best.target, best.values);
             return best.method.ReturnType == typeof(void) ? $"{best.method.DeclaringType.Name}.{best.method.Name} done, {Now()}" : Format(result);
         }

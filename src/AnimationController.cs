@@ -36,8 +36,8 @@ public class AnimationController : MonoBehaviour {
         // With overwrite, i follows the progress entry, so resetting it restarts the pulse.
         for (var i = 0f; i < length; i += 1.0f) {
             transform.localScale = (2.0f - i / length) * Vector3.one;
-            if (overwrite) i = animationProgress[animationTrigger]++;
             yield return waitForFixedUpdate;
+            if (overwrite) i = animationProgress[animationTrigger]++;
         }
         transform.localScale = Vector3.one;
         // Removing the entry lets the next OverwriteAnimation start a fresh coroutine.

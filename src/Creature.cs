@@ -47,6 +47,10 @@ public class Creature : MonoBehaviour
     private float stunnedUntil;
     private IFood meat;
     private Collider2D mouth;
+    /// <summary>
+    /// What the mouth touched at the last fixed step.
+    /// </summary>
+    private Collider2D[] touching = new Collider2D[0];
 
     /// <summary>
     /// Poison takes this much health a second, times poisonResistence.
@@ -66,8 +70,9 @@ public class Creature : MonoBehaviour
     }
 
     /// <summary>
-    /// Each fixed step the mouth eats the first thing it touches that this creature may eat. A
-    /// mouth on layer 11 (meat eater) reaches layer 10, one on layer 9 reaches layer 8.
+    /// Each fixed step the mouth eats the first thing that has come into it since the last step
+    /// and that this creature may eat, so that, as with a trigger's enter, a contact is one bite.
+    /// A mouth on layer 11 (meat eater) reaches layer 10, one on layer 9 reaches layer 8.
     /// </summary>
     protected virtual void FixedUpdate()
     {
@@ -77,10 +82,12 @@ public class Creature : MonoBehaviour
             return;
         }
         Bounds bounds = mouth.bounds;
-        foreach (Collider2D collider in Physics2D.OverlapBoxAll(bounds.center, bounds.size, 0, 1 << (mouth.gameObject.layer - 1)))
+        Collider2D[] touched = touching;
+        touching = Physics2D.OverlapBoxAll(bounds.center, bounds.size, 0, 1 << (mouth.gameObject.layer - 1));
+        foreach (Collider2D collider in touching)
         {
             IFood food = collider.GetComponent<IFood>();
-            if (food == null || !food.IsEatable(this))
+            if (food == null || System.Array.IndexOf(touched, collider) >= 0 || !food.IsEatable(this))
             {
                 continue;
             }

@@ -22,6 +22,7 @@ public class Initializer : MonoBehaviour
         Library.ui = ui;
         Info.canvas = canvas;
         Info.emptyTransform = new GameObject("Empty").transform;
+        Library.music.Play(SceneName.Game);
         player.Begin();
         ui.Begin();
         // The land type changes every 8 missions, so mission must be below 80 for this table.

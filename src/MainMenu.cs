@@ -119,16 +119,17 @@ public class MainMenu : MonoBehaviour
                     LoadGame();
                 }
             }
-            if (Input.GetKeyDown(KeyCode.Escape))
+        }
+        // Outside the block, which every open window sets, so Escape can close it.
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            if (activity.Count == 0)
             {
-                if (activity.Count == 0)
-                {
-                    Quit();
-                }
-                else
-                {
-                    Return();
-                }
+                Quit();
+            }
+            else
+            {
+                Return();
             }
         }
     }

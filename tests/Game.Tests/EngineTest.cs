@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -24,8 +26,46 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
             StandInEngine.Print = printed.Add;
             StandInEngine.Reset();
+            // The game's static flags outlive a scene, as they would outlive one run.
+            Info.pro = Info.pause = Info.gameOver = false;
             UnityEngine.Random.InitState(7);
         }
+
+        /// <summary>
+        /// Opens the Menu through the host's scene set-ups, as `dotnet run --project host` does.
+        /// </summary>
+        protected static void StartGame()
+        {
+            Scenes.RegisterAll();
+            StandInEngine.LoadScene((int)SceneName.Menu);
+        }
+
+        /// <summary>
+        /// Runs host commands (README), one a string.
+        /// </summary>
+        protected static void Do(params string[] commands)
+        {
+            foreach (string command in commands) Play.Execute(command);
+        }
+
+        /// <summary>
+        /// From an empty save: the egg, body shape (plant eater when asked), Normal legs and then the
+        /// given editor commands, Finish; the Game scene is open afterwards.
+        /// </summary>
+        protected static void PlayNewCreature(bool plantEater, params string[] editorCommands)
+        {
+            StartGame();
+            Do("frames 70");
+            if (plantEater) Do("call BodyShape ChangeFoodType Canvas/FoodType/Plant");
+            Do("call BodyShape ApplyChanges", "frames 2", "drag 100 700 1522 378");
+            Do(editorCommands);
+            Do("call Editor Finish", "frames 2");
+        }
+
+        protected void AssertNoErrors() =>
+            Assert.DoesNotContain(printed, line => line.Contains("Exception") || line.StartsWith("!"));
+
+        protected static GameObject Find(string path) => Play.Find(path);
 
         public void Dispose()
         {

@@ -510,7 +510,7 @@ namespace Script.Map
             {
                 for (var x = -1; x < 2; x++)
                 {
-                    for (var y = 1; y < 2; y++)
+                    for (var y = -1; y < 2; y++)
                     {
                         int a = akt.x + x, b = akt.y + y;
                         if (IsOutOfRange(a, b))

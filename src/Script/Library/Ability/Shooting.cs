@@ -26,7 +26,7 @@ namespace Script.Library.Ability
             // temp is 1 for an odd spike count, adding damage per spike, e.g. 3 spikes gives a
             // factor of 4/3.
             float temp = length % 2;
-            // With no spikes data stays null, and Begin would then fail.
+            // With no spikes data stays null: there is nothing to shoot.
             if (length == 0)
                 return;
             float damage = (35 + GetAmount(1, 4) * 5) * (1 + temp / length);
@@ -65,6 +65,11 @@ namespace Script.Library.Ability
             hands.Play("rangeAttack");
             hands.PlayQueued("stand");
             End();
+        }
+
+        public override bool Check()
+        {
+            return data != null && base.Check();
         }
 
         public override void End()
