@@ -194,7 +194,7 @@ namespace Host
         }
 
         /// <summary>
-        /// The collision matrix of CONTRACT.md: layer 12 (the player's spawn ring) meets only 10 (meat),
+        /// The collision matrix of the project settings: layer 12 (the player's spawn ring) meets only 10 (meat),
         /// layer 13 (an enemy's sensor) meets only 8 (fruit) and 10.
         /// </summary>
         public static void IgnoreLayers()

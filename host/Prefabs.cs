@@ -1,4 +1,4 @@
-// The prefabs the scenes hand to the scripts: the creature (layout of CONTRACT.md), the body parts of
+// The prefabs the scenes hand to the scripts: the creature (the layout CreatureLoader, Creature and Enemy read), the body parts of
 // the editor's catalogue, mouths, enemies and the small objects that abilities and menus instantiate.
 // Every prefab is marked as an asset (outside the scene, copied by Instantiate).
 using System.Collections.Generic;
