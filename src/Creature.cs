@@ -120,8 +120,16 @@ public class Creature : MonoBehaviour
     {
         health = 0;
         rigidbody.velocity = Vector2.zero;
-        CreatureController.WipeAggressorsInformation(meat);
+        WipeAggressorsInformation();
         Die();
+    }
+
+    /// <summary>
+    /// The enemies chasing this creature lose it (it died or hid).
+    /// </summary>
+    public void WipeAggressorsInformation()
+    {
+        CreatureController.WipeAggressorsInformation(meat);
     }
 
     /// <summary>

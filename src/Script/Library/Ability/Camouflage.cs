@@ -59,9 +59,7 @@ namespace Script.Library.Ability
         internal static void Hide(Creature creature, float alpha)
         {
             SetAlpha(creature, alpha);
-            IFood meat = GetMeat(creature);
-            if (meat != null)
-                CreatureController.WipeAggressorsInformation(meat);
+            creature.WipeAggressorsInformation();
         }
 
         internal static void SetAlpha(Creature creature, float alpha)
@@ -72,20 +70,6 @@ namespace Script.Library.Ability
                 color.a = alpha;
                 renderer.material.color = color;
             }
-        }
-
-        /// <summary>
-        /// The meat of the creature, the food the enemies chase
-        /// </summary>
-        internal static IFood GetMeat(Creature creature)
-        {
-            Carrion carrion = creature.GetComponentInChildren<Carrion>();
-            if (carrion)
-                return carrion;
-            foreach (Carrion other in Object.FindObjectsOfType<Carrion>())
-                if (other.creature == creature)
-                    return other;
-            return null;
         }
 
         private IEnumerator Finish(int id)

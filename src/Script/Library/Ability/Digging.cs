@@ -78,9 +78,7 @@ namespace Script.Library.Ability
             renderers = creature.model.GetComponentsInChildren<Renderer>();
             SetVisible(false);
             // Enemies chasing it lose it.
-            IFood meat = Camouflage.GetMeat(creature);
-            if (meat != null)
-                CreatureController.WipeAggressorsInformation(meat);
+            creature.WipeAggressorsInformation();
         }
 
         private void SetVisible(bool visible)
