@@ -92,6 +92,11 @@ namespace Script.CreatureEditor
                     {
                         // Each child is placed two slots after its parent's hand so that ApplyHand
                         // and the sibling lookup in the constructor find it again.
+                        if (hand2.transform.parent.GetSiblingIndex() < hand1.transform.parent.GetSiblingIndex())
+                        {
+                            // The lower slot is set first, so the second move does not shift it.
+                            choosenBodyPart2.SetSiblingIndex(hand2.transform.parent.GetSiblingIndex() + 2);
+                        }
                         choosenBodyPart.SetSiblingIndex(hand1.transform.parent.GetSiblingIndex() + 2);
                         choosenBodyPart2.SetSiblingIndex(hand2.transform.parent.GetSiblingIndex() + 2);
                         choosenGameObject.SetActive(hand1.transform.parent.gameObject.activeSelf);
