@@ -221,7 +221,7 @@ namespace Host
             Asset(soundSource);
             Set(music, "audioSource", source);
             Set(music, "menuMusic", Audio("Menu", 120));
-            Set(music, "musics", new[] { Audio("Game1", 2), Audio("Game2", 2), Audio("Game3", 2) });
+            Set(music, "musics", new[] { Audio("Game1", 120), Audio("Game2", 120), Audio("Game3", 120) });
             Set(music, "audioSourceObject", soundSource);
             Set(music, "soundEffects", new[] { Audio("Babel", 0.5f) });
         }

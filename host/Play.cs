@@ -51,10 +51,11 @@ namespace Host
             Frame(point, false);
         }
 
+        /// <summary>The key down for one frame, then up for one.</summary>
         public static void Key(string name)
         {
             StandInEngine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), name, true));
-            StandInEngine.RunFrames(1);
+            StandInEngine.RunFrames(2);
         }
 
         // ---- Commands
@@ -188,8 +189,8 @@ namespace Host
             }
             if (best.method == null)
                 throw new CommandException($"no public method {what} taking {args.Length} argument(s) that fit [{string.Join(", ", args)}]");
-            // The store alone answers a purchase, and only the game writes its saves.
-            if (best.method.DeclaringType == typeof(RemoveAds) || best.method.DeclaringType == typeof(PlayerPrefs))
+            // The store alone answers a purchase (and removes the ads), and only the game writes its saves.
+            if (best.method.DeclaringType == typeof(RemoveAds) || best.method.DeclaringType == typeof(PlayerPrefs) || best.method == typeof(MainMenu).GetMethod(nameof(MainMenu.EnablePro)))
                 throw new CommandException($"{what} is not a button of the scene");
             object result = best.method.Invoke(best.target, best.values);
             return best.method.ReturnType == typeof(void) ? $"{best.method.DeclaringType.Name}.{best.method.Name} done, {Now()}" : Format(result);

@@ -20,9 +20,9 @@ namespace Host
         /// bone 0 at the back (y 2), bone 8 = head at the front (y -2), the mouth collider beyond it.
         ///   Name [T, Rigidbody2D]
         ///     Root (root)
+        ///       Body (body, MeshRenderer "Cialo", the first renderer, MainMenu.LoadCreature): Mouth (CircleCollider2D trigger)
         ///       Model (model): Base, then the parts CreatureLoader adds
         ///       Skeleton: Bone0..Bone8 (Bone8 = head, its child 0 = MouthAnchor)
-        ///       Body (body, MeshRenderer "Cialo"): Mouth (CircleCollider2D trigger)
         ///       Meat (layer 10, CircleCollider2D trigger, Carrion)
         /// </summary>
         public static T Creature<T>(string name, Material cialo, float meatHealth = 4) where T : Creature
@@ -31,6 +31,9 @@ namespace Host
             var creature = go.AddComponent<T>();
             creature.rigidbody = Body2D(go);
             var root = Obj("Root", go);
+            var body = Obj("Body", root);
+            Renderer(body, cialo);
+            Circle(Obj("Mouth", body, new Vector3(0, -2.8f)), 0.6f);
             var model = Obj("Model", root);
             Obj("Base", model);
             var skeleton = Obj("Skeleton", root);
@@ -38,9 +41,6 @@ namespace Host
             for (int i = 0; i < Engine.bonesInSkieleton; i++)
                 bone = Obj("Bone" + i, skeleton, new Vector3(0, 2 - 0.5f * i));
             Obj("MouthAnchor", bone, new Vector3(0, -0.5f));
-            var body = Obj("Body", root);
-            Renderer(body, cialo);
-            Circle(Obj("Mouth", body, new Vector3(0, -2.8f)), 0.6f);
             var meat = Obj("Meat", root, default, 10);
             Circle(meat, 1.5f);
             var carrion = meat.AddComponent<Carrion>();
@@ -204,7 +204,7 @@ namespace Host
 
         /// <summary>
         /// An enemy of the Game scene, with its own mouth, legs and sensor (no CreatureLoader.Fill runs
-        /// for enemies). Shooting gets a Hand holding a spike, listed in spikes.
+        /// for enemies). Shooting gets a Hand holding a spike, listed in spikes; Claw two Hands holding claws, listed in claws.
         /// </summary>
         public static GameObject Enemy(string name, bool meatEater, float speed, string[] abilities, string passive, Material cialo)
         {
@@ -238,6 +238,18 @@ namespace Host
                 hand.child = spike.transform;
                 enemy.spikes.Add(hand);
             }
+            if (System.Array.IndexOf(abilities, "Claw") >= 0)
+                foreach (float side in new[] { -1f, 1f })
+                {
+                    var holder = Obj("Hand", enemy.model.gameObject, new Vector3(side, -1.5f));
+                    Animation(holder, ("stand", 1), ("attack", 0.5f));
+                    var hand = holder.AddComponent<Hand>();
+                    hand.parent = Obj("Anchor", holder, new Vector3(0, -0.7f)).transform;
+                    var claw = Obj("Claw", hand.parent.gameObject);
+                    claw.tag = "Claw";
+                    hand.child = claw.transform;
+                    enemy.claws.Add(hand);
+                }
             var sensor = Obj("Sensor", enemy.gameObject, default, 13);
             Circle(sensor, 6f);
             sensor.AddComponent<Sensor>().enemy = enemy;
@@ -250,7 +262,7 @@ namespace Host
         /// </summary>
         public static void Enemies(Material cialo, out GameObject[] meat, out GameObject[] plant)
         {
-            string[][] actives = { new string[0], new[] { "Cobweb" }, new[] { "Shooting" }, new[] { "AirBomb" }, new[] { "Cobweb", "Shooting" } };
+            string[][] actives = { new string[0], new[] { "Cobweb" }, new[] { "Shooting" }, new[] { "Claw" }, new[] { "Cobweb", "Shooting" } };
             meat = new GameObject[43];
             for (int i = 0; i < meat.Length; i++)
                 meat[i] = Enemy("Meat" + i.ToString("00"), true, 4 + i % 4 * 0.5f, actives[i % actives.Length], i % 6 == 5 ? "Spider" : string.Empty, cialo);

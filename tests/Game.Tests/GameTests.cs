@@ -111,7 +111,7 @@ namespace Game.Tests
             Assert.True(!small && Library.controller.DNA == 2 * 4 * Engine.dnaPerUnit);
 
             // A bigger meat eater senses the player, chases it and bites once.
-            var big = Spawn(cc.meatEnemies[3]);
+            var big = Spawn(cc.meatEnemies[2]);
             Put(big, player.GetPosition() + new Vector3(5, 0));
             Do("frames 1");
             Assert.NotNull(big.target);
