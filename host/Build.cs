@@ -92,7 +92,9 @@ namespace Host
         public static AnimationClip Clip(string name, float seconds)
         {
             // The stand-in's clip has no curves, so its length is set (Unity measures it from the curves).
-            return new AnimationClip { name = name, length = seconds, legacy = true };
+            var clip = new AnimationClip { name = name, legacy = true };
+            StandInEngine.SetClipLength(clip, seconds);
+            return clip;
         }
 
         /// <summary>An Animation with the named clips (1 s each unless given); the first is its default clip.</summary>

@@ -26,8 +26,6 @@ public class DeveloperAd : MonoBehaviour
     {
         amount = icons.Length; //Set required value
         WipeLogs(); //Force log wiping, icons array is either empty or not up to date
-        // The first pick skips the icon shown last time, because GetNewIconId excludes the current
-        // id.
         iconId = PlayerPrefs.GetInt("developerAd"); //Get current id
         ChangeIcon(); //Change icon and log it
     }

@@ -119,17 +119,16 @@ public class MainMenu : MonoBehaviour
                     LoadGame();
                 }
             }
-        }
-        // Outside the block, which every open window sets, so Escape can close it.
-        if (Input.GetKeyDown(KeyCode.Escape))
-        {
-            if (activity.Count == 0)
+            if (Input.GetKeyDown(KeyCode.Escape))
             {
-                Quit();
-            }
-            else
-            {
-                Return();
+                if (activity.Count == 0)
+                {
+                    Quit();
+                }
+                else
+                {
+                    Return();
+                }
             }
         }
     }

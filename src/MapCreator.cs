@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -41,29 +40,26 @@ public class MapCreator : MonoBehaviour
     /// </summary>
     public void Beginning(string text)
     {
-        var reader = new MapReader(text);
-        int[] player = reader.Next(2);
-        int[] size = reader.Next(2);
+        string[] lines = text.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+        int line = 0;
+        int[] player = Values(lines[line++]);
+        int[] size = Values(lines[line++]);
         int width = size[0], height = size[1];
-        if (width <= 0 || height <= 0)
-        {
-            throw new FormatException("Map size " + width + " x " + height + " is not valid");
-        }
         Map.Begin(width, height);
         for (int x = 0; x < width; ++x)
         {
             for (int y = 0; y < height; ++y)
             {
-                Map.terrain[x, y] = reader.Next(1)[0];
+                Map.terrain[x, y] = int.Parse(lines[line++]);
             }
         }
-        while (!reader.End)
+        while (line < lines.Length)
         {
-            int[] header = reader.Next(2);
+            int[] header = Values(lines[line++]);
             int id = header[0] + 1;
             for (int i = header[1]; i > 0; --i)
             {
-                int[] cell = reader.Next(2);
+                int[] cell = Values(lines[line++]);
                 SetEnvironment(cell[0], cell[1], id);
             }
         }
@@ -73,13 +69,16 @@ public class MapCreator : MonoBehaviour
         SetPlayerPosition(Map.FindNearlestEmptyPoint(Map.GetPosition(player[0], player[1]), GridType.Terrain));
     }
 
+    /// <summary>
+    /// The tab-separated numbers of a line
+    /// </summary>
+    static int[] Values(string line)
+    {
+        return Array.ConvertAll(line.Split('\t'), int.Parse);
+    }
+
     void SetEnvironment(int x, int y, int id)
     {
-        if (!Map.IsInside(x, y))
-        {
-            Debug.LogWarning("Environment " + id + " off the map at " + x + " " + y);
-            return;
-        }
         Map.environment[x, y] = id;
         // Only a mountain is bigger than its cell.
         int half = id == mountainId ? mountainSize / 2 : 0;
@@ -116,11 +115,6 @@ public class MapCreator : MonoBehaviour
                     continue;
                 }
                 GameObject prefab = GetEnvironmentPrefab(land, id, out bool isFood);
-                if (prefab == null)
-                {
-                    Debug.LogWarning("No prefab for environment " + id + " in " + land.Name);
-                    continue;
-                }
                 Create(prefab, position, id == mountainId ? mountainParent : isFood ? foodParent : environmentParent);
             }
         }
@@ -137,18 +131,12 @@ public class MapCreator : MonoBehaviour
             return mountain;
         }
         int index = id - 2;
-        int foodLength = land.food == null ? 0 : land.food.Length;
-        if (index >= 0 && index < foodLength)
+        if (index < land.food.Length)
         {
             isFood = true;
             return land.food[index];
         }
-        index -= foodLength;
-        if (land.environment != null && index >= 0 && index < land.environment.Length)
-        {
-            return land.environment[index];
-        }
-        return null;
+        return land.environment[index - land.food.Length];
     }
 
     Transform CreateParent(string name)
@@ -165,67 +153,10 @@ public class MapCreator : MonoBehaviour
 
     static void SetPlayerPosition(Vector3 position)
     {
-        // Without a player (a tool or a test that only builds the map) there is nothing to move.
-        if (!Library.player)
-        {
-            return;
-        }
         Library.player.SetPosition(position);
         if (Library.player.creatureController)
         {
             Library.player.creatureController.SetPosition(position);
-        }
-    }
-
-    /// <summary>
-    /// Reads the lines of a map file one at a time, skipping blank lines.
-    /// </summary>
-    class MapReader
-    {
-        readonly string[] lines;
-        int line;
-
-        public MapReader(string text)
-        {
-            lines = text.Split('\n');
-            SkipBlank();
-        }
-
-        public bool End
-        {
-            get { return line >= lines.Length; }
-        }
-
-        /// <summary>
-        /// The next line as count numbers; fewer numbers or the end of the text is an error.
-        /// </summary>
-        public int[] Next(int count)
-        {
-            if (End)
-            {
-                throw new FormatException("Map file ends early, " + count + " values expected");
-            }
-            string[] values = lines[line].Split(new[] { '\t', ' ', '\r' }, StringSplitOptions.RemoveEmptyEntries);
-            if (values.Length < count)
-            {
-                throw new FormatException("Map file line " + (line + 1) + " has " + values.Length + " values, " + count + " expected");
-            }
-            var result = new int[count];
-            for (int i = 0; i < count; ++i)
-            {
-                result[i] = int.Parse(values[i], NumberStyles.Integer, CultureInfo.InvariantCulture);
-            }
-            ++line;
-            SkipBlank();
-            return result;
-        }
-
-        void SkipBlank()
-        {
-            while (line < lines.Length && lines[line].Trim().Length == 0)
-            {
-                ++line;
-            }
         }
     }
 }

@@ -25,32 +25,17 @@ public class MySlider : MonoBehaviour
         defaultValue = value;
     }
 
-    public void Press()
-    {
-        current = this;
-        sliderController.BeginSlide();
-    }
-
-    public void Drag(float value)
-    {
-        this.value = Mathf.Clamp(value, minValue, maxValue);
-        sliderController.UpdateSlide();
-    }
-
-    public void Release()
-    {
-        sliderController.EndSlide();
-        current = null;
-    }
-
     /// <summary>
     /// Press, move to value and release in one go.
     /// </summary>
     public void Slide(float value)
     {
-        Press();
-        Drag(value);
-        Release();
+        current = this;
+        sliderController.BeginSlide();
+        this.value = Mathf.Clamp(value, minValue, maxValue);
+        sliderController.UpdateSlide();
+        sliderController.EndSlide();
+        current = null;
     }
 
     public void RestoreValue()

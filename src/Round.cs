@@ -13,31 +13,19 @@ public class Round : MonoBehaviour
 
     private Creature creature;
     private Shooting.Data data;
-    private Vector3 velocity;
-    private Rigidbody2D body;
     private bool hit;
 
     public void Begin(Creature creature, Shooting.Data data, Vector3 velocity)
     {
         this.creature = creature;
         this.data = data;
-        this.velocity = velocity;
-        body = GetComponent<Rigidbody2D>();
-        if (body)
-            body.velocity = velocity;
+        GetComponent<Rigidbody2D>().velocity = velocity;
         Destroy(gameObject, timeOfLife);
-    }
-
-    private void Update()
-    {
-        // A spine without a rigidbody is moved here.
-        if (data != null && !body)
-            transform.position += velocity * Time.deltaTime;
     }
 
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        if (data == null || hit)
+        if (hit)
             return;
         Creature other = Info.GetCreatureFromMeat(collision);
         if (!other || other == creature || other.untouchable)

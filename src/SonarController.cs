@@ -40,7 +40,7 @@ public class SonarController : MonoBehaviour
 
     private void Update()
     {
-        if (sonar == null || Info.pause)
+        if (Info.pause)
             return;
         time += Time.deltaTime;
         if (time >= sonar.duration)

@@ -20,8 +20,6 @@ public class Spiderweb : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        if (data == null)
-            return;
         Creature other = Info.GetCreatureFromMeat(collision);
         // Spiders walk over webs, the caster over its own, and flying or hidden creatures pass by.
         if (!other || other == creature || other.webWalker || other.untouchable)

@@ -20,16 +20,10 @@ namespace GoogleMobileAds.Api
 
     public class AdSize
     {
-        public static readonly AdSize Banner = new AdSize(320, 50);
-        public static readonly AdSize SmartBanner = new AdSize(0, 0);
-        public int Width { get; }
-        public int Height { get; }
-        public AdSize(int width, int height) { Width = width; Height = height; }
     }
 
     public class AdFailedToLoadEventArgs : EventArgs
     {
-        public string Message { get; set; }
     }
 
     public class CustomNativeEventArgs : EventArgs
@@ -40,24 +34,12 @@ namespace GoogleMobileAds.Api
     {
         private readonly string adUnitId;
         private bool loaded;
-        public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdClosed;
-        public event EventHandler<EventArgs> OnAdLeavingApplication;
 
         public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
 
-        public void LoadAd(AdRequest request)
-        {
-            if (Application.internetReachability == NetworkReachability.NotReachable)
-            {
-                OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No internet connection" });
-                return;
-            }
-            loaded = true;
-            OnAdLoaded?.Invoke(this, EventArgs.Empty);
-        }
+        public void LoadAd(AdRequest request) => loaded = true;
 
         public bool IsLoaded() => loaded;
 
@@ -76,32 +58,13 @@ namespace GoogleMobileAds.Api
         }
     }
 
+    /// <summary>
+    /// Nothing here loads a reward video.
+    /// </summary>
     public class RewardBasedVideoAd
     {
-        private static RewardBasedVideoAd instance;
-        private bool loaded;
-        public static RewardBasedVideoAd Instance => instance ?? (instance = new RewardBasedVideoAd());
-        public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        public event EventHandler<EventArgs> OnAdOpening;
-        public event EventHandler<EventArgs> OnAdClosed;
+        public bool IsLoaded() => false;
 
-        public void LoadAd(AdRequest request, string adUnitId)
-        {
-            loaded = Application.internetReachability != NetworkReachability.NotReachable;
-            if (loaded) OnAdLoaded?.Invoke(this, EventArgs.Empty);
-            else OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No internet connection" });
-        }
-
-        public bool IsLoaded() => loaded;
-
-        public void Show()
-        {
-            if (!loaded) return;
-            OnAdOpening?.Invoke(this, EventArgs.Empty);
-            Debug.Log("Ad shown: reward video");
-            loaded = false;
-            OnAdClosed?.Invoke(this, EventArgs.Empty);
-        }
+        public void Show() => Debug.Log("Ad shown: reward video");
     }
 }

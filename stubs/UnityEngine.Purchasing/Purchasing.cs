@@ -19,17 +19,8 @@ namespace UnityEngine.Purchasing
         Unknown
     }
 
-    public class ProductDefinition
-    {
-        public string id;
-        public ProductDefinition(string id) { this.id = id; }
-    }
-
     public class Product
     {
-        public ProductDefinition definition;
-        public bool hasReceipt;
-        public Product(string id) { definition = new ProductDefinition(id); }
     }
 
     /// <summary>
@@ -44,13 +35,12 @@ namespace UnityEngine.Purchasing
         public void PurchaseProduct()
         {
             Debug.Log("Store: purchase of " + productId + " asked, answered unpaid");
-            onPurchaseFailed?.Invoke(new Product(productId), PurchaseFailureReason.PaymentDeclined);
+            onPurchaseFailed?.Invoke(new Product(), PurchaseFailureReason.PaymentDeclined);
         }
 
         internal void AnswerPaid()
         {
-            var product = new Product(productId) { hasReceipt = true };
-            onPurchaseComplete?.Invoke(product);
+            onPurchaseComplete?.Invoke(new Product());
         }
     }
 }

@@ -6,9 +6,9 @@ namespace UnityEngine;
 
 public sealed class AnimationClip : Object
 {
-    [SerializeField] float m_Length;
-    // seconds; settable here because the stand-in has no curves to measure
-    public float length { get => m_Length; set => m_Length = Math.Max(0, value); }
+    [SerializeField] internal float m_Length;
+    // seconds, set by StandInEngine.SetClipLength
+    public float length => m_Length;
     public bool legacy { get; set; } = true;
 }
 

@@ -136,11 +136,10 @@ public class CircleCollider2D : Collider2D
 public class Rigidbody2D : Component
 {
     [SerializeField] RigidbodyType2D m_BodyType;
-    [SerializeField] float m_Mass = 1, m_LinearDrag, m_GravityScale = 1;
+    [SerializeField] float m_LinearDrag, m_GravityScale = 1;
     Vector2 v;
     public RigidbodyType2D bodyType { get => m_BodyType; set { m_BodyType = value; Physics2D.Dirty(); } }
     public bool isKinematic { get => m_BodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-    public float mass { get => m_Mass; set => m_Mass = Math.Max(1e-4f, value); }
     public float drag { get => m_LinearDrag; set => m_LinearDrag = Math.Max(0, value); }
     // kept but not applied: the game is seen from above
     public float gravityScale { get => m_GravityScale; set => m_GravityScale = value; }
@@ -153,7 +152,8 @@ public class Rigidbody2D : Component
     public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
     {
         if (m_BodyType != RigidbodyType2D.Dynamic) return;
-        v += mode == ForceMode2D.Force ? force / m_Mass * Time.fixedDeltaTime : force / m_Mass;
+        // every body has the default mass, 1
+        v += mode == ForceMode2D.Force ? force * Time.fixedDeltaTime : force;
     }
     internal bool Usable => !destroyed && go.activeInHierarchy && !go.isAsset;
     internal void Step(float dt)

@@ -23,8 +23,7 @@ public static class StandInEngine
         startQueue.RemoveAll(m => m.go.isAsset);
         Physics2D.Dirty();
     }
-    public static void SetClipLength(AnimationClip clip, float seconds) => clip.length = seconds;
-    public static GameObject[] GetRootObjects() => roots.FindAll(t => !t.destroyed && !t.go.isAsset).ConvertAll(t => t.go).ToArray();
+    public static void SetClipLength(AnimationClip clip, float seconds) => clip.m_Length = seconds;
     public static void Reset()
     {
         foreach (var g in objects) { foreach (var c in g.comps) c.destroyed = true; g.destroyed = true; }

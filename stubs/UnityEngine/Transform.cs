@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine;
 
-public enum Space { World, Self }
-
 public class Transform : Component, IEnumerable
 {
     [SerializeField] internal Vector3 lp;
@@ -65,18 +63,7 @@ public class Transform : Component, IEnumerable
     public Vector3 forward => rotation * Vector3.forward;
     public Vector3 TransformPoint(Vector3 p) { Compute(); return wpos + lin.Mul(p); }
     public Vector3 InverseTransformPoint(Vector3 p) => Inv().Mul(p - position);
-    public Vector3 TransformDirection(Vector3 d) => rotation * d;
-    public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
     public Vector3 InverseTransformVector(Vector3 v) => Inv().Mul(v);
-    public void Translate(Vector3 t, Space relativeTo = Space.Self) => position += relativeTo == Space.Self ? TransformDirection(t) : t;
-    public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-    {
-        var q = Quaternion.Euler(eulers);
-        if (relativeTo == Space.Self) localRotation = lr * q; else rotation = q * rotation;
-    }
-    public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
-    public void LookAt(Transform target) => LookAt(target.position);
-    public void LookAt(Vector3 worldPosition) { var d = worldPosition - position; if (d.sqrMagnitude > 0) rotation = Quaternion.LookRotation(d, Vector3.up); }
     public Transform parent { get => parentT; set => SetParent(value, true); }
     public void SetParent(Transform p) => SetParent(p, true);
     public void SetParent(Transform p, bool worldPositionStays)
@@ -123,8 +110,6 @@ public class Transform : Component, IEnumerable
         s.Remove(this);
         s.Insert(Math.Max(0, Math.Min(index, s.Count)), this);
     }
-    public void SetAsFirstSibling() => SetSiblingIndex(0);
-    public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
     public Transform Find(string n)
     {
         var t = this;
@@ -137,7 +122,6 @@ public class Transform : Component, IEnumerable
         }
         return t;
     }
-    public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
     public IEnumerator GetEnumerator() { for (int i = 0; i < children.Count; i++) yield return children[i]; }
 }
 

@@ -48,7 +48,7 @@ namespace Game.Tests
             Assert.False(Info.pro);
             Assert.NotNull(Find("Canvas/Main/DeveloperAd(Clone)"));
 
-            Find("Canvas/Main/Top/Shop").GetComponent<RemoveAds>().OnFailure(new Product("removeads"), PurchaseFailureReason.DuplicateTransaction);
+            Find("Canvas/Main/Top/Shop").GetComponent<RemoveAds>().OnFailure(new Product(), PurchaseFailureReason.DuplicateTransaction);
             Do("frames 2");
             Assert.Equal(offline ? answer : "Thank you very much for your support!", Communique());
             Assert.Equal(!offline, PlayerPrefs.HasKey("adsremoved"));

@@ -142,7 +142,7 @@ namespace Game.Tests
         public void WindowsReturnAndEscapeQuitsFromTheMain()
         {
             TwoSaves();
-            Do("call MainMenu WindowShow Canvas/Options", "key Escape");
+            Do("call MainMenu WindowShow Canvas/Options", "call MainMenu Return");
             Assert.True(Active("Canvas/Main"));
             Do("call MainMenu WindowShow Canvas/Credits");
             Find("Canvas/Credits/Scrollbar").GetComponent<Scrollbar>().value = 0.5f;

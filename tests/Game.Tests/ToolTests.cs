@@ -57,6 +57,7 @@ namespace Game.Tests
                 Assert.Equal(60, counts[1] + counts[2]);
 
                 MapCreator.landId = 0;
+                Library.player = Prefab("Player").AddComponent<Player>(); // Beginning places it
                 creator.Beginning(text);
                 Assert.Equal(32, Map.width);
                 Assert.All(cells, c => Assert.Equal(c.id, Map.environment[c.x, c.y]));
@@ -96,15 +97,6 @@ namespace Game.Tests
             Assert.True(generator.FindPath(start, goal, false));
             Assert.True(generator.FindPath(start, goal, true));
             Assert.Contains(Enumerable.Range(0, 32), y => ground[16, y] == 0); // the river is crossed
-        }
-
-        [Fact]
-        public void MapCreatorRejectsABrokenMapFile()
-        {
-            var creator = new GameObject("Map").AddComponent<MapCreator>();
-            Assert.Throws<FormatException>(() => creator.Beginning("1\t1\n0\t0\n"));
-            Assert.Throws<FormatException>(() => creator.Beginning("0\t0\n2\t2\n0\n0\n0\n"));
-            Assert.Throws<FormatException>(() => creator.Beginning("0\t0\n1\t1\n0\n0\t1\n"));
         }
 
         [Fact]

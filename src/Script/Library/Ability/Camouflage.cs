@@ -38,15 +38,8 @@ namespace Script.Library.Ability
             creature.StartCoroutine(Finish(++use));
         }
 
-        public override bool Check()
-        {
-            return !inUse && base.Check();
-        }
-
         public override void End()
         {
-            if (!inUse)
-                return;
             base.End();
             creature.untouchable = false;
             creature.speedMultiplier /= speed;
@@ -56,13 +49,13 @@ namespace Script.Library.Ability
         /// <summary>
         /// Makes the creature see-through and lets the enemies chasing it lose it
         /// </summary>
-        internal static void Hide(Creature creature, float alpha)
+        public static void Hide(Creature creature, float alpha)
         {
             SetAlpha(creature, alpha);
             creature.WipeAggressorsInformation();
         }
 
-        internal static void SetAlpha(Creature creature, float alpha)
+        public static void SetAlpha(Creature creature, float alpha)
         {
             foreach (Renderer renderer in creature.model.GetComponentsInChildren<Renderer>())
             {

@@ -43,15 +43,8 @@ namespace Script.Library.Ability
             creature.StartCoroutine(Land(++use));
         }
 
-        public override bool Check()
-        {
-            return !inUse && base.Check();
-        }
-
         public override void End()
         {
-            if (!inUse)
-                return;
             base.End();
             creature.untouchable = false;
             creature.speedMultiplier /= speed;
