@@ -151,5 +151,15 @@ namespace Game.Tests
             Assert.Equal((orange, 1), (Find("Canvas/Color0").GetComponent<Image>().color, Find("Editor").GetComponent<Script.CreatureEditor.EditorController>().textureId));
             AssertNoErrors();
         }
+
+        [Fact]
+        public void AClawOnTheFirstOfTwoHandPairsStaysOnThatPair()
+        {
+            PlayNewCreature(false, "call Progress.SetPoints 50", next, "drag 100 700 1500 600", "drag 100 700 1500 450", "drag 380 700 1500 572");
+            var model = Find("Player/Root/Model").transform;
+            Assert.Equal("Base Normal Normal Hand Hand Hand Hand", string.Join(" ", model.GetChildren().Select(t => t.name)));
+            Assert.Equal(2, model.GetComponentsInChildren<Transform>().Count(t => t.name == "Claw" && t.parent.name == "Anchor"));
+            AssertNoErrors();
+        }
     }
 }
