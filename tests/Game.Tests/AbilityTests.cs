@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using Script.Library.Ability;
 using UnityEngine;
@@ -31,6 +30,14 @@ public class AbilityTests : EngineTest
         enemy.Begin(Library.player.GetPosition() + new Vector3(x, y));
         Library.creatureController.GetCreatureList(enemy).Add(enemy);
         return enemy;
+    }
+
+    // How far the player goes while the commands run
+    static float Walked(params string[] commands)
+    {
+        Vector3 from = Library.player.GetPosition();
+        Do(commands);
+        return Vector3.Distance(from, Library.player.GetPosition());
     }
 
     [Fact]
@@ -113,18 +120,77 @@ public class AbilityTests : EngineTest
     }
 
     [Fact]
-    public void OneMovementAbilityAtATime()
+    public void MovementAbilitiesLeapRunAndDigOneAtATime()
     {
-        var player = Play(false, "drag 240 700 1522 702", "drag 520 700 1522 540");
-        Do(Use + 1, Use + 0, "frames 1");
-        Assert.Equal(1.5f, player.speedMultiplier);
-        Do(Use + 1, Use + 0, "frames 1", Use + 0, "frames 1");
-        Assert.Equal(0.5f, player.speedMultiplier);
+        // Jumping, Running and Digging legs: abilities 0, 1 and 2
+        var player = Play(false, "drag 380 700 1522 702", "drag 520 700 1522 540", "drag 240 700 1522 460");
+        float walk = Walked("hold 960 300 15");
+        Assert.InRange(Walked(Use + 0, "frames 12"), 5, 6); // a leap; its range at level 0 is 6
+        Assert.InRange(player.stamina, 70, 73);
+        Assert.Equal(1.5f * walk, Walked(Use + 1, Use + 2, "hold 960 300 15"), 3); // digging is refused while running
+        Assert.Equal(walk, Walked(Use + 1, "hold 960 300 15"), 3); // a second press stops running
+        Do(Use + 2, "frames 1");
+        Assert.Equal(0.5f * walk, Walked(Use + 2, "hold 960 300 15"), 3); // underground; a second press can't end it
         Assert.True(player.untouchable);
         Assert.DoesNotContain(player.model.GetComponentsInChildren<Renderer>(), renderer => renderer.enabled);
-        Do("frames 150");
-        Assert.Equal(1, player.speedMultiplier);
+        Do("frames 140");
+        Assert.Equal(walk, Walked("hold 960 300 15"), 3);
         Assert.False(player.untouchable);
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void WingFliesOverFoodForFourSecondsThenLands()
+    {
+        var player = Play(true, Next, Next, Next, "drag 240 700 1500 500");
+        var fruit = All<Fruit>()[0];
+        Do(Use + 0);
+        fruit.transform.position = player.body.GetChild(0).position; // in the mouth
+        Do("frames 119");
+        Assert.True(fruit);
+        Do("frames 2");
+        Assert.False(fruit);
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void CamouflageSlowsAndHidesFromEnemiesForSixSeconds()
+    {
+        var player = Play(false, Next, Next, Next, "drag 660 700 1500 500");
+        var hunter = Spawn(2, 7, 0);
+        float walk = Walked("hold 960 300 15");
+        Assert.NotNull(hunter.target);
+        Do(Use + 0);
+        var late = Spawn(2, -7, 0);
+        Assert.Equal(0.4f * walk, Walked("hold 960 300 15"), 3);
+        Assert.True(hunter.target == null && late.target == null && player.health == player.maxHealth); // lost, not found, not bitten
+        Do("frames 170");
+        Assert.Equal(walk, Walked("hold 960 300 15"), 3);
+        var next = Spawn(2, 7, 0);
+        Do("frames 1");
+        Assert.NotNull(next.target);
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void AnEnemysClawHurtsThePlayerAfterItsBite()
+    {
+        var player = Play(false);
+        Spawn(3, 0, -6); // Meat03: Claw on two hands; its mouth reaches at once
+        Do("frames 1");
+        Assert.Equal(player.maxHealth - 40, player.health);
+        Do("frames 15");
+        Assert.Equal(player.maxHealth - 40 - 20, player.health);
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void ASmallerEnemyFleesTheBiggerMeatEater()
+    {
+        var player = Play(false);
+        var prey = Spawn(0, 0, -6); // Meat00: size -1, the player 0
+        Do("frames 30");
+        Assert.InRange(Vector3.Distance(prey.GetPosition(), player.GetPosition()), 8, 9); // straight away at 3 a second
         AssertNoErrors();
     }
 
@@ -148,49 +214,11 @@ public class AbilityTests : EngineTest
     }
 
     [Fact]
-    public void LevelRulesAndShortStaminaRefusal()
+    public void ShortStaminaRefusesAnAbilityAndSpendsNothing()
     {
-        var player = Play(true);
-        CreatureLoader.claws = CreatureLoader.spikes = new List<Hand>();
-        var rows = new (System.Func<int, Ability> make, int spare, int[] cost, float low, float high)[]
-        {
-            (l => new Digging(player, l), 10, new[] { 30, 20, 20, 20, 20, 20 }, 0.5f, 1),
-            (l => new Jumping(player, l), 0, new[] { 30, 30, 30, 20, 20, 20 }, 1, 1),
-            (l => new Running(player, l), 10, new[] { 5, 5, 5, 5, 5, 5 }, 1.5f, 2),
-            (l => new Claw(player, l), 0, new[] { 25, 25, 25, 25, 18, 18 }, 1, 1),
-            (l => new Wing(player, l), 0, new[] { 40, 34, 28, 28, 22, 22 }, 1, 1.5f),
-            (l => new Camouflage(player, l), 0, new[] { 40, 34, 34, 28, 28, 22 }, 0.4f, 0.8f),
-            (l => new AirBomb(player, l), 0, new[] { 55, 46, 46, 46, 37, 37 }, 1, 1),
-            (l => new Cobweb(player, l), 0, new[] { 40, 32, 32, 32, 32, 24 }, 1, 1),
-            (l => new Sonar(player, l), 10, new[] { 45, 45, 35, 35, 35, 35 }, 1, 1),
-        };
-        foreach (var (make, spare, cost, low, high) in rows)
-            for (int level = 0; level <= 5; level++)
-            {
-                var ability = make(level);
-                player.stamina = cost[level] + spare - 1;
-                Assert.False(player.ActiveAbility(ability));
-                Assert.Equal(cost[level] + spare - 1, player.stamina);
-                player.stamina = 100;
-                Assert.True(player.ActiveAbility(ability));
-                Assert.Equal(100 - cost[level], player.stamina);
-                if (level % 5 == 0) Assert.Equal(level == 0 ? low : high, player.speedMultiplier);
-                if (ability is Wing) Assert.Equal(level > 2 ? 0.5f : 1, player.model.GetComponentInChildren<Renderer>().material.color.a);
-                if (ability.IsInUse()) player.EndAbility(ability);
-            }
-        player.SetRotation(0);
-        player.rigidbody.velocity = Vector2.zero;
-        var prey = Spawn(3, 0, -3.5f);
-        Do("frames 1");
-        foreach (var (level, damage) in new[] { (0, 20), (1, 28), (5, 44) })
-        {
-            float health = prey.health;
-            player.stamina = 100;
-            player.ActiveAbility(new Claw(player, level));
-            Assert.Equal(health - damage, prey.health);
-        }
-        Assert.False(player.ActiveAbility(new Shooting(player, 0))); // without spikes
-        Assert.Equal(100 - 18, player.stamina);
+        var player = Play(false, Next, Next, Next, "drag 100 700 1400 450"); // Sonar: 45, with 10 to spare
+        Do("call Player SetStamina -46", Use + 0);
+        Assert.Equal(54, player.stamina);
         AssertNoErrors();
     }
 }

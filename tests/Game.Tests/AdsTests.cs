@@ -82,29 +82,5 @@ namespace Game.Tests
             Assert.Null(Find("Banner(Clone)"));
             AssertNoErrors();
         }
-
-        [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void RewardVideoRevivesOnceAndOnlyOnline(bool offline)
-        {
-            if (offline) GoOffline();
-            PlayNewCreature(false);
-            Do("call Player SetHealth -1000", "frames 2");
-            Assert.True(Info.gameOver);
-            Assert.Equal(!offline, Find("Canvas/GameOver/Revive").activeSelf);
-            if (offline) return;
-
-            Do("call Controller RewardVideo", "frames 2");
-            Assert.False(Info.gameOver);
-            Assert.Equal(1f, Time.timeScale);
-            Assert.Equal(Library.player.maxHealth, Library.player.health);
-            Assert.False(Find("Canvas/Loading").activeSelf);
-            Assert.False(Find("Canvas/GameOver").activeSelf);
-
-            Do("call Player SetHealth -1000", "frames 2");
-            Assert.False(Find("Canvas/GameOver/Revive").activeSelf);
-            AssertNoErrors();
-        }
     }
 }

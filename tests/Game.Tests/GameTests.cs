@@ -183,12 +183,12 @@ namespace Game.Tests
         [Fact]
         public void HudBarsFollowThePlayer()
         {
-            PlayNewCreature(false);
+            PlayNewCreature(false, "drag 380 700 1522 702"); // Jumping legs
             var ui = Find("Canvas/UI").GetComponent<UI>();
-            Do("call Player SetHealth -30", "call Player SetStamina -50");
-            Assert.Equal((0.7f, 0.5f), (ui.healthBar.fillAmount, ui.staminaBar.fillAmount));
-            Do("frames 30");
-            Assert.Equal(0.55f, ui.staminaBar.fillAmount, 2);
+            Put(Spawn(P.creatureController.meatEnemies[2]), P.GetPosition() + new Vector3(5, 0));
+            Do("frames 31", "call Player UseAbility 0"); // a bite, then a leap
+            Assert.Equal((0.6f, 0.7f), (ui.healthBar.fillAmount, ui.staminaBar.fillAmount));
+            AssertNoErrors();
         }
     }
 }

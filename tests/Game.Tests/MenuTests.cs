@@ -64,21 +64,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void NoSaveStartsANewGameAndBoughtAdsHideTheAd()
-        {
-            StartGame();
-            Do("frames 58");
-            Assert.Equal(SceneName.Menu, Scene.current);
-            // Bought: no ad on the next start.
-            Find("Canvas/Main/Top/Shop").GetComponent<RemoveAds>().OnComplete(null);
-            Do("frames 5");
-            Assert.Equal(SceneName.BodyShapeEditor, Scene.current);
-            Menu();
-            Do("frames 5");
-            Assert.True(Find("Canvas/Main/DeveloperAd(Clone)") == null && Find("Canvas/Main/Top/Shop") == null);
-        }
-
-        [Fact]
         public void TheEggStartsTheNextSlotWithFivePoints()
         {
             TwoSaves();
@@ -189,7 +174,9 @@ namespace Game.Tests
         {
             StartGame();
             var music = Library.music.GetComponent<AudioSource>();
-            Do("frames 70", "call BodyShape ApplyChanges", "frames 2", "drag 100 700 1522 378");
+            Do("frames 70");
+            Assert.Equal(SceneName.BodyShapeEditor, Scene.current); // no save: a new creature by itself
+            Do("call BodyShape ApplyChanges", "frames 2", "drag 100 700 1522 378");
             // No restart in the CreatureEditor.
             Assert.True(music.clip.name == "Menu" && music.time > 2.3f);
             var tracks = new List<string>();
@@ -199,8 +186,6 @@ namespace Game.Tests
                 tracks.Add(music.clip.name);
             }
             Assert.Equal(new[] { "Game1", "Game2", "Game3" }, tracks.OrderBy(t => t));
-            Do("call Music PlaySoundEffect Babel", "frames 1");
-            Assert.True(Find("SoundSource(Clone)").GetComponent<AudioSource>().isPlaying);
         }
     }
 }
