@@ -202,6 +202,19 @@ namespace Host
             return Asset(go);
         }
 
+        /// <summary>A part of the enemy's model that holds a tagged child at its anchor, as CreatureLoader joins a hand.</summary>
+        static Hand EnemyHand(Enemy enemy, string name, Vector3 position, string attack, float anchor, string child, string tag)
+        {
+            var holder = Obj(name, enemy.model.gameObject, position);
+            Animation(holder, ("stand", 1), (attack, 0.5f));
+            var hand = holder.AddComponent<Hand>();
+            hand.parent = Obj("Anchor", holder, new Vector3(0, anchor)).transform;
+            var held = Obj(child, hand.parent.gameObject);
+            held.tag = tag;
+            hand.child = held.transform;
+            return hand;
+        }
+
         /// <summary>
         /// An enemy of the Game scene, with its own mouth, legs and sensor (no CreatureLoader.Fill runs
         /// for enemies). Shooting gets a Hand holding a spike, listed in spikes; Claw two Hands holding claws, listed in claws.
@@ -228,28 +241,10 @@ namespace Host
             }
             enemy.legsAnimation = legs.ToArray();
             if (System.Array.IndexOf(abilities, "Shooting") >= 0)
-            {
-                var holder = Obj("Tail", enemy.model.gameObject, new Vector3(0, 2.5f));
-                Animation(holder, ("stand", 1), ("rangeAttack", 0.5f));
-                var hand = holder.AddComponent<Hand>();
-                hand.parent = Obj("Anchor", holder, new Vector3(0, 0.7f)).transform;
-                var spike = Obj("Shooting", hand.parent.gameObject);
-                spike.tag = "Spike";
-                hand.child = spike.transform;
-                enemy.spikes.Add(hand);
-            }
+                enemy.spikes.Add(EnemyHand(enemy, "Tail", new Vector3(0, 2.5f), "rangeAttack", 0.7f, "Shooting", "Spike"));
             if (System.Array.IndexOf(abilities, "Claw") >= 0)
                 foreach (float side in new[] { -1f, 1f })
-                {
-                    var holder = Obj("Hand", enemy.model.gameObject, new Vector3(side, -1.5f));
-                    Animation(holder, ("stand", 1), ("attack", 0.5f));
-                    var hand = holder.AddComponent<Hand>();
-                    hand.parent = Obj("Anchor", holder, new Vector3(0, -0.7f)).transform;
-                    var claw = Obj("Claw", hand.parent.gameObject);
-                    claw.tag = "Claw";
-                    hand.child = claw.transform;
-                    enemy.claws.Add(hand);
-                }
+                    enemy.claws.Add(EnemyHand(enemy, "Hand", new Vector3(side, -1.5f), "attack", -0.7f, "Claw", "Claw"));
             var sensor = Obj("Sensor", enemy.gameObject, default, 13);
             Circle(sensor, 6f);
             sensor.AddComponent<Sensor>().enemy = enemy;
