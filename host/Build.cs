@@ -209,12 +209,11 @@ namespace Host
         }
 
         /// <summary>
-        /// The Music object lives through scene loads (DontDestroyOnLoad in its Awake), so a set-up makes
-        /// one only while there is none.
+        /// Each scene holds a Music object, as its scene file would; the first lives through scene loads
+        /// (DontDestroyOnLoad in its Awake) and each later copy destroys itself there.
         /// </summary>
         public static void Music()
         {
-            if (Library.music) return;
             var go = Obj("Music");
             var source = go.AddComponent<AudioSource>();
             var music = go.AddComponent<Music>();

@@ -65,7 +65,7 @@ public class DeveloperAd : MonoBehaviour
         {
             tempId = Random.Range(0, amount); //Randomize new id
         }
-        while (tempId == iconId || logs[tempId]); //Until new id is  not the same or non logged
+        while ((tempId == iconId && amount > 1) || logs[tempId]); //Until new id is  not the same (unless it is the only one) or non logged
         return tempId; //Return new id
     }
 

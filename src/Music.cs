@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Persists across scene loads. Only the first instance registers as Library.music.
+/// Persists across scene loads. Only the first instance registers as Library.music; later copies are destroyed.
 /// </summary>
 public class Music : MonoBehaviour {
     [Header("Music")]
@@ -19,6 +19,10 @@ public class Music : MonoBehaviour {
     private void Awake() {
         if (!Library.music) {
             Library.music = this;
+        } else {
+            // A scene that is loaded again brings its own copy; the registered one plays on.
+            Destroy(gameObject);
+            return;
         }
 
         RestartSongsRegister();

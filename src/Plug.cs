@@ -31,14 +31,19 @@ public class Plug : MonoBehaviour {
             Instantiate(banner);
         } else {
             var interstitial = new InterstitialAd(adUnitId);
-            // All audio stays paused while the ad is open.
+            // All audio stays paused while the ad is open. The ad is destroyed once it closes.
             interstitial.OnAdOpening += HandleOnAdOpened;
             interstitial.OnAdClosed += HandleOnAdClosed;
+            interstitial.OnAdClosed += (sender, args) => interstitial.Destroy();
+            // A failed load ends the polling, destroys the ad and runs the failure handler.
+            var failed = false;
+            interstitial.OnAdFailedToLoad += (sender, args) => { failed = true; interstitial.Destroy(); };
+            interstitial.OnAdFailedToLoad += HandleOnAdFailedToLoad;
 
             AdRequest request = new AdRequest.Builder().Build();
             interstitial.LoadAd(request);
 
-            StartCoroutine(CheckingInterstital(interstitial));
+            StartCoroutine(CheckingInterstital(interstitial, () => failed));
         }
     }
 
@@ -48,12 +53,12 @@ public class Plug : MonoBehaviour {
     public void RewardVideo() => HandleOnAdRewarded(null, null);
 
     #region enumerator: CheckingInterstital / CheckingReward
-    private IEnumerator CheckingInterstital(InterstitialAd interstitial) {
-        // Polls every frame until the ad is loaded. The ad is shown and then destroyed.
-        yield return new WaitWhile(() => !interstitial.IsLoaded());
+    private IEnumerator CheckingInterstital(InterstitialAd interstitial, Func<bool> failed) {
+        // Polls every frame until the ad is loaded or has failed to load. A loaded ad is shown.
+        yield return new WaitWhile(() => !interstitial.IsLoaded() && !failed());
 
+        if (failed()) yield break;
         interstitial.Show();
-        interstitial.Destroy();
     }
 
     private IEnumerator CheckingReward(RewardBasedVideoAd rewardVideo) {

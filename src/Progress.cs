@@ -396,9 +396,9 @@ public static class Progress
         max = improvements.childCount;
         improvementInfos = new ImprovementInfo[max / 2];
         int j = 0;
-        // Legs are sorted by world height before saving. The sort moves single transforms, so
-        // partners in the list can end up split apart.
-        legs = legs.OrderBy(o => o.position.y).ToList();
+        // Legs are sorted by world height before saving. Each pair is sorted by its original's
+        // height, so partners stay together.
+        legs = legs.Select((o, k) => (o, y: legs[k - k % 2].position.y)).OrderBy(p => p.y).Select(p => p.o).ToList();
         for (; j < legCount; j += 2)
             SetImprovement(legs[j], legs[j + 1], j, hands);
         // Claw entries fill the indices after the legs. j ends at legCount, so parts are saved

@@ -10,6 +10,7 @@ public class Sensor : MonoBehaviour
     private void React(Collider2D collision)
     {
         IFood food = collision.GetComponent<IFood>();
+        if (food == null) return;
 
         // Danger is checked before food, so a creature that is both dangerous and edible makes the
         // enemy flee.

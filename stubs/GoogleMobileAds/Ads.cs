@@ -1,5 +1,6 @@
 // Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): no ad network is reached. An
-// interstitial loads at once; Show prints that an ad was shown and raises OnAdOpening, then OnAdClosed.
+// interstitial loads at once, or fails to load (OnAdFailedToLoad) while GAME_AD_NO_FILL=1 says the network has no
+// ad to serve; Show prints that an ad was shown and raises OnAdOpening, then OnAdClosed.
 using System;
 using UnityEngine;
 
@@ -36,10 +37,17 @@ namespace GoogleMobileAds.Api
         private bool loaded;
         public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdClosed;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 
         public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
 
-        public void LoadAd(AdRequest request) => loaded = true;
+        public void LoadAd(AdRequest request)
+        {
+            loaded = Environment.GetEnvironmentVariable("GAME_AD_NO_FILL") != "1";
+            if (loaded) return;
+            Debug.Log("Ad failed to load: interstitial " + adUnitId);
+            OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs());
+        }
 
         public bool IsLoaded() => loaded;
 

@@ -19,16 +19,19 @@ namespace Game.Tests
         static void WinMission() => Do("call Controller SetDNA 1", "frames 2");
 
         [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void WonMissionShowsAnInterstitialOnlineAndTheBannerOffline(bool offline)
+        [InlineData(false, false)]
+        [InlineData(true, false)]
+        [InlineData(false, true)]
+        public void WonMissionShowsAnInterstitialOnlineAndTheBannerOffline(bool offline, bool noFill)
         {
             if (offline) GoOffline();
+            if (noFill) Environment.SetEnvironmentVariable("GAME_AD_NO_FILL", "1");
             PlayNewCreature(false);
             WinMission();
             Assert.Equal("关卡完成", Find("Canvas/GameOver/Text").GetComponent<Text>().text);
             Assert.Equal(1, Progress.mission);
-            Assert.Equal(!offline, printed.Contains("Ad shown: interstitial YOUR_INTERSTITIAL_AD_UNIT_ID (audio paused)"));
+            // An ad that fails to load is not shown, but destroyed all the same.
+            Assert.Equal(!offline && !noFill, printed.Contains("Ad shown: interstitial YOUR_INTERSTITIAL_AD_UNIT_ID (audio paused)"));
             Assert.Equal(!offline, printed.Contains("Ad destroyed: interstitial YOUR_INTERSTITIAL_AD_UNIT_ID"));
             Assert.False(AudioListener.pause);
             Assert.Equal(offline, Find("Banner(Clone)") != null);

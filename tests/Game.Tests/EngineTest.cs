@@ -24,6 +24,7 @@ namespace Game.Tests
             saveFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("GAME_SAVE_DIR", saveFolder);
             Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
+            Environment.SetEnvironmentVariable("GAME_AD_NO_FILL", null);
             StandInEngine.Print = printed.Add;
             StandInEngine.Reset();
             // The game's static flags outlive a scene, as they would outlive one run.

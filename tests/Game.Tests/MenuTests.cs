@@ -1,10 +1,12 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Host;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
@@ -167,6 +169,14 @@ namespace Game.Tests
             ad.image.sprite = ad.icons[1];
             ad.Open();
             Assert.Equal(new[] { "com.BelsaRa.Cells", "com.Dev.App" }, printed.Where(l => l.StartsWith("OpenURL")).Select(l => l.Split('=')[1]));
+
+            // A single icon is shown again at each change.
+            var single = Object.Instantiate(ad.gameObject, ad.transform.parent).GetComponent<DeveloperAd>();
+            single.icons = new[] { ad.icons[2] };
+            var run = new Thread(() => Do("frames 310")) { IsBackground = true };
+            run.Start();
+            Assert.True(run.Join(10000));
+            Assert.Equal(ad.icons[2], single.image.sprite);
         }
 
         [Fact]
@@ -186,6 +196,8 @@ namespace Game.Tests
                 tracks.Add(music.clip.name);
             }
             Assert.Equal(new[] { "Game1", "Game2", "Game3" }, tracks.OrderBy(t => t));
+            // Each scene brings its own Music object; only the first one stays.
+            Assert.Single(Object.FindObjectsOfType<Music>());
         }
     }
 }

@@ -20,6 +20,18 @@ namespace Game.Tests
 
         static int[] Values(string line) => line.Split('\t').Select(int.Parse).ToArray();
 
+        static void Set(MapGenerator generator, string field, object value) => typeof(MapGenerator)
+            .GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(generator, value);
+
+        static MapGenerator Generator()
+        {
+            var go = new GameObject("Tool");
+            go.SetActive(false); // no Awake: the grids are set here
+            var generator = go.AddComponent<MapGenerator>();
+            generator.width = generator.height = 32;
+            return generator;
+        }
+
         [Fact]
         public void MapGeneratorWritesSixMapsPerLandThatMapCreatorBuilds()
         {
@@ -75,10 +87,7 @@ namespace Game.Tests
         [Fact]
         public void ACarvedPathReachesItsGoalThroughWaterAndObstacles()
         {
-            var go = new GameObject("Tool");
-            go.SetActive(false); // no Awake: the grids are set here
-            var generator = go.AddComponent<MapGenerator>();
-            generator.width = generator.height = 32;
+            var generator = Generator();
             var grid = new bool[32, 32];
             var ground = new int[32, 32];
             for (int y = 0; y < 32; y++)
@@ -87,16 +96,30 @@ namespace Game.Tests
                 ground[16, y] = 1;
             }
             grid[28, 16] = true; // the goal itself is taken
-            void Set(string field, object value) => typeof(MapGenerator)
-                .GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(generator, value);
-            Set("grid", grid);
-            Set("groundTypes", ground);
-            Set("environmentTypes", new int[32, 32]);
+            Set(generator, "grid", grid);
+            Set(generator, "groundTypes", ground);
+            Set(generator, "environmentTypes", new int[32, 32]);
             Vector2Int start = new Vector2Int(4, 16), goal = new Vector2Int(28, 16);
             Assert.False(generator.FindPath(start, goal, true));
             Assert.True(generator.FindPath(start, goal, false));
             Assert.True(generator.FindPath(start, goal, true));
             Assert.Contains(Enumerable.Range(0, 32), y => ground[16, y] == 0); // the river is crossed
+        }
+
+        [Fact]
+        public void FruitTreesLeaveANearlyFullBlockOut()
+        {
+            var generator = Generator();
+            var grid = new bool[32, 32];
+            for (int i = 0; i < 230; i++) grid[i / 16, i % 16] = true; // 90% of the first 16 x 16 block
+            var environment = new int[32, 32];
+            Set(generator, "grid", grid);
+            Set(generator, "environmentTypes", environment);
+            Set(generator, "land", new Land { food = new[] { Prefab("Tree") } });
+            typeof(MapGenerator).GetMethod("CreateFruitTrees", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(generator, null);
+            var trees = Enumerable.Range(0, 32 * 32).Where(i => environment[i / 32, i % 32] == 2).ToArray();
+            Assert.Equal(60, trees.Length);
+            Assert.DoesNotContain(trees, i => i / 32 < 16 && i % 32 < 16);
         }
 
         [Fact]

@@ -122,7 +122,7 @@ namespace Script.Map
 
         /// <summary>
         /// Picks a block with the lowest summed occupancy. While array is set, blocks with at least
-        /// 80% of their cells occupied in it are left out of the minimum. Example: blockSize 16
+        /// 80% of their cells occupied in it are left out of the minimum and the draw. Example: blockSize 16
         /// gives (int)(256 * 0.8) = 204.
         /// </summary>
         private void GetFreeSurface(int blockSize, out int x, out int y, IsPlaceOccupied operation, int size = 0)
@@ -141,6 +141,8 @@ namespace Script.Map
             {
                 if (arrayInfo == null || arrayInfo[index1, index2] < percent)
                     min = Mathf.Min(min, metric[index1, index2]);
+                else
+                    metric[index1, index2] = int.MaxValue;
             }
 
 
