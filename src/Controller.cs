@@ -67,7 +67,7 @@ public class Controller : MonoBehaviour {
         loadingText.SetActive(false);
 
         Library.player.health = Library.player.maxHealth;
-        Library.player.SetStamina(100.0f);
+        Library.player.SetStamina(Engine.maxStamina);
 
         Library.ui.UpdateHealthBar();
         Library.ui.UpdateStaminaBar();
@@ -82,7 +82,7 @@ public class Controller : MonoBehaviour {
     public void Win() {
         HideReviveOption();
         // Missions run 0 to 79. Mission 78 advances, and mission 79 is final.
-        if (Progress.mission + 1 < 80) {
+        if (Progress.mission + 1 < Engine.amountOfLevels) {
             Progress.NextMission(1);
             GameOver("关卡完成");
         } else {

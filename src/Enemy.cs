@@ -22,7 +22,7 @@ public class Enemy : Creature
     /// <summary>
     /// Raycasts hit layers 0, 4 and 15; EnableSwimming removes layer 4 from this mask.
     /// </summary>
-    private int layer = 1 << 0 | 1 << 4 | 1 << 15;
+    private int layer = Layer.terrain;
 
     public static GameObject healthBarObject;
 
@@ -207,7 +207,7 @@ public class Enemy : Creature
     public override void EnableSwimming(int level)
     {
         base.EnableSwimming(level);
-        layer = 1 << 0 | 1 << 15;
+        layer = Layer.ground;
     }
 
     public override bool IsEnemy() => true;

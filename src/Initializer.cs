@@ -26,7 +26,7 @@ public class Initializer : MonoBehaviour
         player.Begin();
         ui.Begin();
         // The land type changes every 8 missions, so mission must be below 80 for this table.
-        MapCreator.landId = new int[] { 2, 4, 0, 3, 1, 2, 4, 0, 3, 1 } [Progress.mission / 8];
+        MapCreator.landId = new int[] { 2, 4, 0, 3, 1, 2, 4, 0, 3, 1 } [Progress.mission / Engine.mapPerLand];
         mapCreator.Beginning(textMaps[Progress.mission].text);
         Info.enemyBoost = 0f;
         if (Progress.mission > 40)

@@ -45,7 +45,7 @@ public class MainMenu : MonoBehaviour
     /// </summary>
     void Start()
     {
-        Application.targetFrameRate = 30;
+        Application.targetFrameRate = Engine.fixedFrameRate;
         windowOld = windowMain;
         Info.emptyTransform = new GameObject("Empty").transform;
         cameraPosition = cameraTransform.position;

@@ -17,7 +17,7 @@ public static class Progress
     /// <summary>
     /// Size of every skieleton bone
     /// </summary>
-    public static float[] bodyShape = new float[9];
+    public static float[] bodyShape = new float[Engine.bonesInSkieleton];
 
     /// <summary>
     /// Ability storage

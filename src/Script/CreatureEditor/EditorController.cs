@@ -85,7 +85,7 @@ namespace Script.CreatureEditor
             Camera.main.aspect = 16.0f/9;
             improvementsInfo = EditorImprovement.Get();
             // The first nine body children are the shape parts; child 9 is the food-type part.
-            Transform[] bodyParts = body.GetChild(0).GetChildren(9);
+            Transform[] bodyParts = body.GetChild(0).GetChildren(Engine.bonesInSkieleton);
             scale = body.localScale.x; //ustawmy parametry do przybliżenia ciała w edytorze
             global::Library.music.Play(SceneName.CreatureEditor);
             Progress.ApplyBodyShape(bodyParts);
@@ -161,7 +161,7 @@ namespace Script.CreatureEditor
 
                 // At most four active abilities, matching abilityImages slots 0 to 3. Id 4 in
                 // ShowUpgradeWindow means the passive one.
-                if (Progress.abilities.Length >= 4)
+                if (Progress.abilities.Length >= Engine.amountOfAbilities)
                 {
                     Communique("主动能力达到上限");
                     return false;
@@ -339,7 +339,7 @@ namespace Script.CreatureEditor
             improvementName.text = Main.AddSpacesToSentence(name);
             // Points are shown multiplied by 5 everywhere in the UI; the stored values are
             // unscaled.
-            improvementCost.text = GetImprovementCost()*5 + string.Empty;
+            improvementCost.text = GetImprovementCost() * Engine.scoreMultiplier + string.Empty;
         }
 
         public void CreateImprovement()
@@ -495,7 +495,7 @@ namespace Script.CreatureEditor
                 Communique("能力达到上限");
                 return;
             }
-            upgradeCostText.text = improvementInfo.levelCost[abilityInfo.level] * 5 + string.Empty;
+            upgradeCostText.text = improvementInfo.levelCost[abilityInfo.level] * Engine.scoreMultiplier + string.Empty;
             upgradeDescriptionText.text = improvementInfo.descrition[abilityInfo.level];
 
             upgradeObject.SetActive(true);
@@ -598,7 +598,7 @@ namespace Script.CreatureEditor
         {
             // Positive values spend points and negative values refund them.
             Progress.points -= value;
-            pointsAmountText.text = (Progress.points * 5).ToString();
+            pointsAmountText.text = (Progress.points * Engine.scoreMultiplier).ToString();
         }
     }
 }

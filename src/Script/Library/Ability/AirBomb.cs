@@ -34,8 +34,7 @@ namespace Script.Library.Ability
                 bomb = new Bomb(gameObject, creature);
             else
             {
-                // 1024 is a layer mask for layer 10 alone.
-                foreach (Collider2D i in UnityEngine.Physics2D.OverlapCircleAll(bomb.position, range, 1024))
+                foreach (Collider2D i in Physics2D.OverlapCircleAll(bomb.position, range, Layer.meat))
                 {
                     Creature creature = Info.GetCreatureFromMeat(i);
                     Rigidbody2D rigidbody;
