@@ -43,8 +43,7 @@ public static class CreatureLoader
             // The saved ability name must match a class in Script.Library.Ability with a
             // (Creature, int) constructor. An unknown name makes GetType return null and the call
             // fails.
-            Script.Library.Ability.Ability other = (Script.Library.Ability.Ability)System.Activator.CreateInstance(System.Type.GetType("Script.Library.Ability." + ability.name), creature, ability.level);
-            creature.abilities[i] = other;
+            creature.abilities[i] = (Script.Library.Ability.Ability)System.Activator.CreateInstance(System.Type.GetType("Script.Library.Ability." + ability.name), creature, ability.level);
         }
         switch (passiveAbility.name)
         {

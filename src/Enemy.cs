@@ -31,7 +31,6 @@ public class Enemy : Creature
         SetPosition(position);
 
         float rotation;
-        const int zero = 0;
 
         // In the game scene the enemy spawns facing the player, with 90 added to the Atan2 angle;
         // in any other scene it gets a random heading.
@@ -40,7 +39,7 @@ public class Enemy : Creature
             Vector3 relativeOfPlayer = Library.player.GetPosition() - position;
             rotation = Mathf.Atan2(relativeOfPlayer.y, relativeOfPlayer.x) * Mathf.Rad2Deg + 90;
         }
-        else rotation = Random.Range(zero, 360);
+        else rotation = Random.Range(0, 360);
 
         SetRotation(rotation);
 
@@ -55,7 +54,7 @@ public class Enemy : Creature
 
         int length = textAbilities.Length;
         // The passive is created at level zero, while active abilities use the shared enemy level.
-        var passive = new Progress.Ability(textPassiveAbility, zero);
+        var passive = new Progress.Ability(textPassiveAbility, 0);
         var abilities = new Progress.Ability[length];
 
         for (int i = 0; i < length; i++)

@@ -148,9 +148,8 @@ public class MainMenu : MonoBehaviour
         creatureTexture.LoadImage(System.IO.File.ReadAllBytes(Progress.TexturePath()));
         creatureTexture.Apply();
         Renderer[] renderers = creature.GetComponentsInChildren<Renderer>();
-        Material mat, cMat = new Material(renderers[0].material);
-        cMat.mainTexture = creatureTexture;
-        mat = cMat;
+        Material mat = new Material(renderers[0].material);
+        mat.mainTexture = creatureTexture;
         foreach (Renderer renderer in renderers)
         {
             // Only renderers using the body material get the saved texture.
@@ -206,7 +205,7 @@ public class MainMenu : MonoBehaviour
     public void Control(int id)
     {
         ControlUpdate(id, OptionGet(control));
-        OptionChange((byte)control, id);
+        OptionChange(control, id);
         Return();
     }
     void ControlUpdate(int value, int old)

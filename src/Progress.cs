@@ -1,4 +1,5 @@
 using Script.Library.Ability;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -71,8 +72,7 @@ public static class Progress
     {
         // foodType indexes the mouth prefab array directly, so a saved value outside that array
         // throws here.
-        Transform temp = Object.Instantiate(Info.Body.mouth[foodType], head.GetChild(0)).transform;
-        return temp;
+        return Object.Instantiate(Info.Body.mouth[foodType], head.GetChild(0)).transform;
     }
 
     /// <summary>
@@ -347,7 +347,7 @@ public static class Progress
     /// <summary>
     /// Saving creatures improvement from editor to the ImprovementInfo as Progress storage
     /// </summary>
-    private static void SetImprovement(Transform improvement, Transform improvement2, int i, System.Collections.Generic.List<Transform> hands)
+    private static void SetImprovement(Transform improvement, Transform improvement2, int i, List<Transform> hands)
     {
         // Hidden originals are skipped, so their index in improvementInfos stays null.
         if (!improvement.gameObject.activeSelf)
@@ -365,9 +365,9 @@ public static class Progress
     /// </summary>
     public static bool SetImprovements(Transform improvements)
     {
-        System.Collections.Generic.List<Transform> hands = new System.Collections.Generic.List<Transform>();
-        System.Collections.Generic.List<Transform> legs = new System.Collections.Generic.List<Transform>();
-        System.Collections.Generic.List<Transform> claws = new System.Collections.Generic.List<Transform>();
+        List<Transform> hands = new List<Transform>();
+        List<Transform> legs = new List<Transform>();
+        List<Transform> claws = new List<Transform>();
         int i, max, count;
         // Children are walked in pairs (original, mirror), so childCount is assumed even.
         for (i = 0; i < improvements.childCount; i += 2)
@@ -445,7 +445,7 @@ public static class Progress
         byte r = (byte)(value >> 16);
         byte g = (byte)(value >> 8);
         byte b = (byte)value;
-        byte a = (byte)255;
+        byte a = 255;
         return new Color32(r, g, b, a);
     }
 

@@ -131,15 +131,13 @@ namespace Script.Map
 
             var metric = GetOccupationInfo(blockSize, operation, size);
 
-            var arrayInfo = array;
-
             var min = int.MaxValue;
             var percent = (int) (blockSize * blockSize * 0.8f);
 
             for (var index1 = 0; index1 < blockHeight; index1++)
             for (var index2 = 0; index2 < blockWidth; index2++)
             {
-                if (arrayInfo == null || arrayInfo[index1, index2] < percent)
+                if (array == null || array[index1, index2] < percent)
                     min = Mathf.Min(min, metric[index1, index2]);
                 else
                     metric[index1, index2] = int.MaxValue;
@@ -156,7 +154,7 @@ namespace Script.Map
             } while (metric[x, y] > min && iteration++ < 10000);
 
             if (iteration >= 10000)
-                Debug.Log("!!!!!!!!!!!!!!!!!!\t\t" + min + "\t\t" + (arrayInfo == null));
+                Debug.Log("!!!!!!!!!!!!!!!!!!\t\t" + min + "\t\t" + (array == null));
         }
 
         /// <summary>
