@@ -147,9 +147,9 @@ public static class Progress
     {
         // A missing count key reads 0, which gives an empty ability list for a slot that was never
         // saved.
-        int aa = PlayerPrefs.GetInt(id + "a");
-        abilities = new Ability[aa];
-        for (int i = 0; i < aa; i++)
+        int length = PlayerPrefs.GetInt(id + "a");
+        abilities = new Ability[length];
+        for (int i = 0; i < length; i++)
         {
             abilities[i] = new Ability(PlayerPrefs.GetString(id + "an" + i), PlayerPrefs.GetInt(id + "al" + i));
         }

@@ -334,7 +334,7 @@ namespace Script.CreatureEditor
             improvementChoiceEffect.position = transform.position;
             choosenImprovement = !Info.Body.allParts.ContainsKey(name) ? null : Info.Body.allParts[name];
 
-            //2. UI information about selectedImprovement(description & cost)
+            //UI information about selectedImprovement(description & cost)
             uiImprovementInfo.SetActive(true);
             improvementName.text = Main.AddSpacesToSentence(name);
             // Points are shown multiplied by 5 everywhere in the UI; the stored values are

@@ -44,7 +44,7 @@ namespace Script.Map
         private Land land;
 
         private StreamWriter stream;
-        private int[,] array;
+        private int[,] occupationInfo;
         private int playerPositionX;
         private int playerPositionY;
 
@@ -121,7 +121,7 @@ namespace Script.Map
         }
 
         /// <summary>
-        /// Picks a block with the lowest summed occupancy. While array is set, blocks with at least
+        /// Picks a block with the lowest summed occupancy. While occupationInfo is set, blocks with at least
         /// 80% of their cells occupied in it are left out of the minimum and the draw. Example: blockSize 16
         /// gives (int)(256 * 0.8) = 204.
         /// </summary>
@@ -137,7 +137,7 @@ namespace Script.Map
             for (var index1 = 0; index1 < blockHeight; index1++)
             for (var index2 = 0; index2 < blockWidth; index2++)
             {
-                if (array == null || array[index1, index2] < percent)
+                if (occupationInfo == null || occupationInfo[index1, index2] < percent)
                     min = Mathf.Min(min, metric[index1, index2]);
                 else
                     metric[index1, index2] = int.MaxValue;
@@ -154,7 +154,7 @@ namespace Script.Map
             } while (metric[x, y] > min && iteration++ < 10000);
 
             if (iteration >= 10000)
-                Debug.Log("!!!!!!!!!!!!!!!!!!\t\t" + min + "\t\t" + (array == null));
+                Debug.Log("!!!!!!!!!!!!!!!!!!\t\t" + min + "\t\t" + (occupationInfo == null));
         }
 
         /// <summary>
@@ -274,7 +274,7 @@ namespace Script.Map
             var size = Roslina.rozmiarBloku;
             // Snapshot that GetFreeSurface uses to skip nearly full blocks. It is nulled
             // afterwards, so later GetFreeSurface calls skip no blocks.
-            array = GetOccupationInfo(size, IsEnvironmentOccupied, 0);
+            occupationInfo = GetOccupationInfo(size, IsEnvironmentOccupied, 0);
             while (amount-- > 0)
             {
                 // Chooses among the 16x16 blocks holding the least food.
@@ -289,7 +289,7 @@ namespace Script.Map
                 SetEnvironmentType(a, b, 2 + UnityEngine.Random.Range(0, land.food.Length), 0);
             }
 
-            array = null;
+            occupationInfo = null;
         }
 
         private static class Dekoracja

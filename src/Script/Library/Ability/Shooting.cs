@@ -23,13 +23,13 @@ namespace Script.Library.Ability
             startCost = 30;
             requiredSurplus = 0;
             int length = CreatureLoader.spikes.Count;
-            // temp is 1 for an odd spike count, adding damage per spike, e.g. 3 spikes gives a
+            // odd is 1 for an odd spike count, adding damage per spike, e.g. 3 spikes gives a
             // factor of 4/3.
-            float temp = length % 2;
+            float odd = length % 2;
             // With no spikes data stays null: there is nothing to shoot.
             if (length == 0)
                 return;
-            float damage = (35 + GetAmount(1, 4) * 5) * (1 + temp / length);
+            float damage = (35 + GetAmount(1, 4) * 5) * (1 + odd / length);
             if (creature.IsEnemy())
                 damage *= (creature.GetSize() + 2) * 0.25f;
             data = new Data
